@@ -1,0 +1,8 @@
+namespace DalvaVel
+{
+    public enum DEVICE_TYPE
+    {
+        DEV_NULL,
+        BZR_IE
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+using System.Windows.Forms;
+using System.Collections;
+
+using mshtml;
+
+
+public class DocumentAnalyzer: IDisposable
+{
+
+    DalvaVel.Configurations preferences;
+    ArrayList a_list;
+
+    public DocumentAnalyzer()
+	{
+	}
+
+    private void ea()
+    {
+    }
+
+    private string ExtractHTMLLink(HtmlElement pLink)
+    {
+
+        string med = null;
+        string value = pLink.InnerText;
+        string s = pLink.OuterHtml;
+        int index = s.IndexOf("href=\"");
+        if (index != -1)
+        {
+
+            index = s.IndexOf("\"", index);
+            if (index != -1)
+            {
+                int i_lnk_start = index + 1;
+                int i_lnk_finish = s.IndexOf("\"", i_lnk_start);
+                med = s.Substring(i_lnk_start, i_lnk_finish - index - 1);
+            }
+        }
+        return med;
+    }
+
+    private string ExtractIMAGELink(HtmlElement pLink)
+    {
+
+        string med = null;
+        string s = pLink.OuterHtml;
+        int index = s.IndexOf("src");
+        if (index != -1)
+        {
+
+            index = s.IndexOf("\"", index);
+            if (index != -1)
+            {
+                int i_lnk_start = index + 1;
+                int i_lnk_finish = s.IndexOf("\"", i_lnk_start);
+                med = s.Substring(i_lnk_start, i_lnk_finish - index - 1);
+            }
+        }
+        return med;
+    }
+
+    private string ValidateLink(HtmlDocument pDoc, string lnkStr)
+    {
+        string s;
+        string med = null;
+        if (lnkStr.StartsWith("/"))
+        {
+            med = pDoc.Url.Host + lnkStr;
+        }
+        else if (lnkStr.IndexOf(".co") == -1 &&
+                 lnkStr.IndexOf(".me") == -1 &&
+                 lnkStr.IndexOf(".org") == -1 &&
+                 lnkStr.IndexOf(".com") == -1 &&
+                 lnkStr.IndexOf(".net") == -1 &&
+                 lnkStr.IndexOf(".info") == -1 &&
+                 lnkStr.IndexOf(".name") == -1 &&
+                 lnkStr.IndexOf(".ws") == -1 &&
+                 lnkStr.IndexOf(".bz") == -1 &&
+                 lnkStr.IndexOf(".biz") == -1 &&
+                 lnkStr.IndexOf(".us") == -1)
+        {
+            s = pDoc.Url.AbsoluteUri;
+            int index = s.LastIndexOf("/");
+            if (index != -1)
+            {
+                s = s.Substring(0, index + 1);
+                med = s + lnkStr;
+            }
+        }
+        else
+        {
+            med = lnkStr;
+        }
+        s = pDoc.Url.AbsoluteUri;
+
+        return med;
+    }
+
+    public ArrayList GetHTMLLinks(HtmlDocument pDoc)
+    {
+        ArrayList lnkArray = new ArrayList();
+        HtmlElementCollection allelems = pDoc.All;
+        int retArraySize = allelems.Count;
+        foreach (HtmlElement x in allelems)
+        {
+            if (string.Compare(x.TagName, "A", true) == 0)
+            {
+                string lnkStr = ExtractHTMLLink(x);
+
+                if (lnkStr != null)
+                {
+                    lnkStr = ValidateLink(pDoc, lnkStr);
+                    if (lnkStr != null)
+                    {
+                        lnkArray.Add(lnkStr);
+                    }
+                }
+            }
+        }
+
+        return lnkArray;
+    }
+
+    public ArrayList GetIMAGELinks(HtmlDocument pDoc)
+    {
+        ArrayList lnkArray = new ArrayList();
+        foreach (HtmlElement x in pDoc.All)
+        {
+            if (string.Compare(x.TagName, "IMG", true) == 0)
+            {
+                string lnkStr = ExtractIMAGELink(x);
+                if (lnkStr != null)
+                {
+                    lnkStr = ValidateLink(pDoc, lnkStr);
+                    if (lnkStr != null)
+                    {
+                        lnkArray.Add(lnkStr);
+                    }
+                }
+            }
+        }
+
+        return lnkArray;
+    }
+
+    #region IDisposable Members
+
+    protected virtual void Dispose(bool disposing)
+	{
+	}
+
+	public void Dispose()
+	{
+		Dispose(true);
+		// Take yourself off the Finalization queue 
+		// to prevent finalization code for this object
+		// from executing a second time.
+		GC.SuppressFinalize(this);
+	}
+
+	#endregion
+}
