@@ -196,11 +196,11 @@ public class DisplayHandler : IDisposable
 				{
 					case VIEWORIENTATION.VO_VERTICAL:
 						row_ctr++; hp = (System.Int16)(width + hp+5);
-						if(row_ctr == columnsORrows) {vp = (System.Int16)(height+vp+5); hp = 5;  row_ctr = 0;}
+						if(row_ctr == (short)columnsORrows) {vp = (System.Int16)(height+vp+5); hp = 5;  row_ctr = 0;}
 						break;
 					case VIEWORIENTATION.VO_HORIZONTAL:
 						col_ctr++; vp = (System.Int16)(height + vp+5);
-						if(col_ctr == columnsORrows) { hp = (System.Int16)(width + hp+5); vp = 5; col_ctr = 0;}
+						if(col_ctr == (short)columnsORrows) { hp = (System.Int16)(width + hp+5); vp = 5; col_ctr = 0;}
 						break;
 				}
 			}

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Collections;
 
-using mshtml;
-
 
 public class DocumentAnalyzer: IDisposable
 {

@@ -3,8 +3,7 @@ using System.Xml.Schema;
 using System.Collections;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using SHDocVw;
-using mshtml;
+using DalvaVel;
 
 	public class MovementHandler : IDisposable
 	{

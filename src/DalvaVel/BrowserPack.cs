@@ -21,10 +21,81 @@ namespace DalvaVel {
         private Button btnForward;
         private Button btnBackward;
         private BrowsingFeedback browsingFeedback;
+        private Button btnNew;
+        private Button btnNewHome;
 
         private short browser_position;
 
         public BrowserPack() {}
+
+        public BrowserPack(NodeData nd, ImageList img_lst) : this(nd, "", img_lst) {}
+
+        public BrowserPack(NodeData nd, DEVICE_TYPE br, ImageList img_lst) : this(nd, "", img_lst) {}
+
+        // builds the whole pack: browser, control panel with the url combo, its buttons and the
+        // feedback, and the new and new-home buttons that a linear browser places
+        public BrowserPack(NodeData nd, string url_str, ImageList img_lst) {
+
+            this.nodeData = nd;
+            webBrowser = new WebBrowser();
+            webBrowser.Dock = DockStyle.Fill;
+            webBrowser.ScriptErrorsSuppressed = true;
+
+            cntrlPanel = new Panel();
+            cntrlPanel.Dock = DockStyle.Top;
+            cntrlPanel.Height = 26;
+            cntrlPanel.Width = 528;
+            cntrlPanel.BackColor = SystemColors.Control;
+
+            btnBackward = NewButton(img_lst, 0, 2, "Back");
+            btnForward = NewButton(img_lst, 1, 26, "Forward");
+            btnReload = NewButton(img_lst, 2, 50, "Reload");
+            btnCancel = NewButton(img_lst, 3, 74, "Stop");
+            btnGoNew = NewButton(img_lst, 4, cntrlPanel.Width - 72, "Go in a new browser");
+            btnClose = NewButton(img_lst, 5, cntrlPanel.Width - 48, "Close");
+            btnGoNew.Anchor = btnClose.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+
+            urlCombo = new ComboBox();
+            urlCombo.Location = new Point(100, 2);
+            urlCombo.Width = cntrlPanel.Width - 176;
+            urlCombo.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            urlCombo.Text = url_str;
+
+            browsingFeedback = new BrowsingFeedback();
+            browsingFeedback.Location = new Point(cntrlPanel.Width - 20, 2);
+            browsingFeedback.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+
+            cntrlPanel.Controls.AddRange(new Control[] { btnBackward, btnForward, btnReload, btnCancel,
+                urlCombo, btnGoNew, btnClose, browsingFeedback });
+
+            btnNew = NewButton(img_lst, 6, 0, "New browser");
+            btnNewHome = NewButton(img_lst, 7, 0, "First browser");
+
+            SetRapperPanel();
+        }
+
+        private Button NewButton(ImageList img_lst, int img_indx, int left, string tip) {
+
+            Button btn = new Button();
+            btn.ImageList = img_lst;
+            btn.ImageIndex = img_indx;
+            btn.Size = new Size(22, 22);
+            btn.Location = new Point(left, 2);
+            btn.FlatStyle = FlatStyle.Flat;
+            btn.AccessibleName = tip;
+            return btn;
+        }
+
+        public Button getnewButton() { return this.btnNew; }
+        public Button getnewHomeButton() { return this.btnNewHome; }
+
+        public void SetFeedback(SIGNAL signal) { browsingFeedback.SetSignal(signal); }
+
+        public void SetSecurityFeedbackTooltip(WebBrowserEncryptionLevel level) {
+
+            browsingFeedback.SetSignal(level == WebBrowserEncryptionLevel.Insecure ? SIGNAL.UNSECURE : SIGNAL.SECURE);
+            browsingFeedback.SetToolTipText(level.ToString());
+        }
 
         private void dv() {
 

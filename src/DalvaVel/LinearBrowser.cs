@@ -328,7 +328,6 @@ namespace DalvaVel
 					this.PProgressBase.Height = 0;
 				}
 
-				InitializeIEBrowserPackEvents(new_bpk);
 				SetNewButton(new_bpk);
 				SetNewHomeButton(new_bpk);
 				InsertBrowser(new_bpk, 0);
@@ -822,7 +821,7 @@ namespace DalvaVel
 			return bpk;
 		}
 
-		private BrowserPack GetNewBrowserPack(BROWSER br)
+		private BrowserPack GetNewBrowserPack(DEVICE_TYPE br)
 		{
 			BrowserPack bpk = new BrowserPack(new NodeData(), br, il4Browsing);
 			AddOldUrls(bpk);
@@ -1499,9 +1498,9 @@ namespace DalvaVel
 
         private void ReportBrowsingEvent(BrowserPack bpkl, BROWSING_EVENT eVent)
         {
-			Control brs;
+			WebBrowser brs;
             short currentBrowserPosition = bpkl.GetBrowserPosition();
-            brs = bpkl.GetBrowser() as Control;
+            brs = bpkl.GetBrowser();
             
             switch(eVent)
             {

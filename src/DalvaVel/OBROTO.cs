@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using System.Drawing.Imaging; 
 using System.Threading;
 using SysThread = System.Threading.Thread; 
-using SHDocVw;
-using mshtml;
 
 namespace DalvaVel {
 // Window browsing event.
@@ -24,12 +22,15 @@ public enum BROWSING_EVENT
 
 // Internet controls Table of Contents image index.
 //
-public enum TN_IMAGE {
+public enum TV_IMAGE {
 	HEADING=0,
 	SUBHEADING=1,
 	CONTENTS=2,
 	HOME=3,
-	SELECTED=4
+	SELECTED=4,
+	BOOKCASE=HEADING,
+	FOLDER=SUBHEADING,
+	PAGE=CONTENTS
 }
 
 // Internet Explorer WebBrowser control last mouse move event.

@@ -4,10 +4,6 @@ using System.Drawing;
 using System.Collections;
 using System.Drawing.Drawing2D;
 
-using MSHTML;
-
-using Microsoft.VisualC;
-
 namespace DalvaVel
 {
 	/// <summary>

@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using DalvaVel;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DalvaVel.Tests
+{
+	// An empty working folder with the program's data files, as the program is started in.
+	public class TempFolder : IDisposable
+	{
+		public readonly string Path;
+		private readonly string old_dir;
+
+		public TempFolder()
+		{
+			old_dir = Directory.GetCurrentDirectory();
+			Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dalvavel-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(System.IO.Path.Combine(Path, "backup"));
+			Directory.CreateDirectory(System.IO.Path.Combine(Path, "CSSs"));
+			string css = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CSSs", "obroto_default.css");
+			File.Copy(css, System.IO.Path.Combine(Path, "CSSs", "obroto_default.css"));
+			Directory.SetCurrentDirectory(Path);
+		}
+
+		public void Dispose()
+		{
+			Directory.SetCurrentDirectory(old_dir);
+			try { Directory.Delete(Path, true); } catch (IOException) { }
+		}
+	}
+
+	public static class UI
+	{
+		public static T Find<T>(Control parent, string name) where T : Control
+		{
+			return (T)parent.Controls.Find(name, true)[0];
+		}
+
+		// raises a control's event as a user's click or double click does
+		public static void Raise(Control cntrl, string on_event)
+		{
+			cntrl.GetType().GetMethod(on_event, BindingFlags.Instance | BindingFlags.NonPublic, null,
+				new Type[] { typeof(EventArgs) }, null).Invoke(cntrl, new object[] { EventArgs.Empty });
+			Application.DoEvents();
+		}
+
+		public static ImageList Skin()
+		{
+			ImageList il = new ImageList();
+			for (int i = 0; i < 5; i++)
+				il.Images.Add(new System.Drawing.Bitmap(16, 16));
+			return il;
+		}
+
+		// runs act while a timer answers the first modal form that opens with answer
+		public static void WithModal(Action<Form> answer, Action act)
+		{
+			Timer timer = new Timer();
+			timer.Interval = 200;
+			timer.Tick += delegate
+			{
+				foreach (Form f in Application.OpenForms)
+					if (f.Modal)
+					{
+						timer.Stop();
+						answer(f);
+						return;
+					}
+			};
+			timer.Start();
+			act();
+			timer.Stop();
+		}
+
+		// the shelf's collection opened as a study place, and its tree
+		public static TreeView OpenStudyPlace(MainWindow wnd, int index)
+		{
+			ListView shelf = Find<ListView>(wnd, "Shelf");
+			shelf.Items[index].Selected = true;
+			Raise(shelf, "OnDoubleClick");
+			return (TreeView)Find<TabControl>(wnd, "StudyPlaces").SelectedTab.Controls[0];
+		}
+
+		public static NodeData Site(string name, string url)
+		{
+			NodeData nd = new NodeData();
+			nd.SetLocationName(name);
+			nd.SetLocationUrl(url);
+			return nd;
+		}
+
+		public static TreeNode Node(NodeData nd, params TreeNode[] children)
+		{
+			TreeNode tnd = new TreeNode(nd.GetLocationName());
+			tnd.Tag = nd;
+			tnd.Nodes.AddRange(children);
+			return tnd;
+		}
+
+		public static TreeNode Heading(string name, params TreeNode[] children)
+		{
+			NodeData nd = new NodeData();
+			nd.SetLocationName(name);
+			nd.SetViewType(VIEWTYPE.WEBSITE);
+			return Node(nd, children);
+		}
+
+		// writes a library file of one collection, as File > Save writes the shelf
+		public static void WriteLibrary(string file_name, TreeNode collection)
+		{
+			using (BinaryWriter bw = new BinaryWriter(File.Create(file_name)))
+				new LibHandler().WriteLibItem(bw, collection, false);
+		}
+	}
+}
