@@ -1,0 +1,149 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace DalvaVel.Tests
+{
+	public class BrowsingTests
+	{
+		// a collection of two headings, A with three sites laid out 2 in a row, and B with two
+		private static MainWindow StartWithHeadings(out TreeView tv)
+		{
+			TreeNode a = UI.Heading("A", UI.Node(UI.Site("a1", "http://a1.example/")),
+				UI.Node(UI.Site("a2", "http://a2.example/")), UI.Node(UI.Site("a3", "http://a3.example/")));
+			NodeData layout = (NodeData)a.Tag;
+			layout.SetViewColumns(VIEWCOLUMNS.TWO);
+			layout.SetViewOrientation(VIEWORIENTATION.VO_VERTICAL);
+			layout.SetWidth(200);
+			layout.SetHeight(150);
+			TreeNode b = UI.Heading("B", UI.Node(UI.Site("b1", "http://b1.example/")), UI.Node(UI.Site("b2", "http://b2.example/")));
+			UI.WriteLibrary("sites.ks", UI.Node(new NodeData(), a, b));
+
+			MainWindow wnd = new MainWindow();
+			wnd.Show();
+			wnd.OpenLibrary("sites.ks");
+			tv = UI.OpenStudyPlace(wnd, 0);
+			return wnd;
+		}
+
+		private static string Shown(Panel panel)
+		{
+			string s = "";
+			foreach (Control c in panel.Controls)
+				if (c.Visible)
+					s += UrlCombo(c).Text + "@" + c.Location.X + "," + c.Location.Y + " ";
+			return s.Trim();
+		}
+
+		private static ComboBox UrlCombo(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				ComboBox combo = c as ComboBox ?? UrlCombo(c);
+				if (combo != null)
+					return combo;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void GoOnAHeadingLaysItsSitesOutAndBackAndForwardShowEachSession()
+		{
+			using (new TempFolder())
+			{
+				TreeView tv;
+				MainWindow wnd = StartWithHeadings(out tv);
+				Panel multiple = UI.Find<Panel>(wnd, "MultipleBrowser");
+
+				tv.SelectedNode = tv.Nodes[0];
+				wnd.RunMenuItem("Go");
+				Assert.Equal("http://a1.example/@5,5 http://a2.example/@210,5 http://a3.example/@5,160", Shown(multiple));
+				Assert.Equal(0, multiple.Parent.Controls.GetChildIndex(multiple));
+
+				tv.SelectedNode = tv.Nodes[1];
+				wnd.RunMenuItem("Go");
+				Assert.Equal("http://b1.example/@5,5 http://b2.example/@410,5", Shown(multiple));
+
+				Label back = UI.Find<Label>(wnd, "LblBackward"), forward = UI.Find<Label>(wnd, "LblForward");
+				Assert.True(back.Enabled);
+				Assert.False(forward.Enabled);
+				UI.Raise(back, "OnClick");
+				Assert.Equal("http://a1.example/@5,5 http://a2.example/@210,5 http://a3.example/@5,160", Shown(multiple));
+				Assert.False(back.Enabled);
+				UI.Raise(forward, "OnClick");
+				Assert.Equal("http://b1.example/@5,5 http://b2.example/@410,5", Shown(multiple));
+				wnd.Close();
+			}
+		}
+
+		[Fact]
+		public void GoOnASiteBrowsesItAloneAndGoFilmstripShowsTheHeadingsSites()
+		{
+			using (new TempFolder())
+			{
+				TreeView tv;
+				MainWindow wnd = StartWithHeadings(out tv);
+				Panel single = UI.Find<Panel>(wnd, "SingleBrowser");
+
+				tv.SelectedNode = tv.Nodes[0].Nodes[1];
+				wnd.RunMenuItem("Go");
+				Assert.Equal("http://a2.example/@0,0", Shown(single));
+				Assert.Equal(0, single.Parent.Controls.GetChildIndex(single));
+
+				tv.SelectedNode = tv.Nodes[1];
+				wnd.RunMenuItem("Go-Filmstrip");
+				LinearBrowser lbr = (LinearBrowser)Assert.Single(single.Controls);
+				Assert.NotNull(lbr.GetBrowserPack(1));
+				Assert.Throws<ArgumentOutOfRangeException>(delegate { lbr.GetBrowserPack(2); });
+
+				wnd.RunMenuItem("History");
+				TabControl places = UI.Find<TabControl>(wnd, "StudyPlaces");
+				Assert.Equal("History", places.SelectedTab.Text);
+				TreeView history = (TreeView)places.SelectedTab.Controls[0];
+				Assert.Equal("Typed Linked", history.Nodes[0].Text + " " + history.Nodes[1].Text);
+				wnd.Close();
+			}
+		}
+
+		[Fact]
+		public void ABeeFetchesAPageAndCutsTheElementWithThePiecesId()
+		{
+			HttpListener listener = new HttpListener();
+			int port = 18000 + new Random().Next(1000);
+			string url = "http://127.0.0.1:" + port + "/page.htm";
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			listener.Start();
+			ThreadPool.QueueUserWorkItem(delegate
+			{
+				HttpListenerContext ctx = listener.GetContext();
+				byte[] page = Encoding.ASCII.GetBytes("<html><body><div id=\"top\">x</div>" +
+					"<div class=\"c\" id=\"news\"><div>inner</div><p>hi</p></div><div>after</div></body></html>");
+				ctx.Response.OutputStream.Write(page, 0, page.Length);
+				ctx.Response.Close();
+			});
+			try
+			{
+				CutPieceInfo cpi = new CutPieceInfo();
+				cpi.SetDocUrl(url);
+				cpi.SetElementID("news");
+				ManualResetEvent fed = new ManualResetEvent(false);
+				BB bee = new BB(cpi, fed, null, null);
+				// as TPEngine sends its bees out
+				ThreadPool.QueueUserWorkItem(delegate { bee.IsFeelingHungry(); });
+				for (int i = 0; i < 100 && !bee.IsFed(); i++)
+					Thread.Sleep(100);
+				Assert.True(bee.IsFed());
+				Assert.Equal("<div class=\"c\" id=\"news\"><div>inner</div><p>hi</p></div>", bee.UnloadHoney());
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+	}
+}
