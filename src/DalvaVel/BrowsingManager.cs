@@ -133,7 +133,7 @@ namespace DalvaVel
 				NodeData pnd = (NodeData)((TreeNode)en.Current).Tag;
 				int k = key[i] - '7';
 				using(Image img = Image.FromFile(pnd.GetLocationUrl()))
-					g.DrawImageUnscaled(img, (k % 6) * piece_width, (k / 6) * piece_height);
+					g.DrawImage(img, new Rectangle((k % 6) * piece_width, (k / 6) * piece_height, img.Width, img.Height));
 				i++;
 			}
 			g.Dispose();

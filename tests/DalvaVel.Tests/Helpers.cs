@@ -56,17 +56,19 @@ namespace DalvaVel.Tests
 			return il;
 		}
 
-		// runs act while a timer answers the first modal form that opens with answer
+		// runs act while a timer answers the first modal form that opens with answer; the timer
+		// ticks on until act ends, so that the modal loop wakes to see its form closed
 		public static void WithModal(Action<Form> answer, Action act)
 		{
 			Timer timer = new Timer();
+			bool answered = false;
 			timer.Interval = 200;
 			timer.Tick += delegate
 			{
 				foreach (Form f in Application.OpenForms)
-					if (f.Modal)
+					if (f.Modal && !answered)
 					{
-						timer.Stop();
+						answered = true;
 						answer(f);
 						return;
 					}
