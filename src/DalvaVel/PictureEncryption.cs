@@ -1286,7 +1286,7 @@ namespace DalvaVel
 			if (this.IsLocationADirectory(location_str) == false)
 				location_str = "OnInternet";
 
-			u = s + @"\" + location_str;
+			u = System.IO.Path.Combine(s, location_str);
 			if (System.IO.Directory.Exists(u) == false)
 				System.IO.Directory.CreateDirectory(u);
 

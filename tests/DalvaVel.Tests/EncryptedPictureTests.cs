@@ -11,55 +11,50 @@ namespace DalvaVel.Tests
 	{
 		private const string ORDER = "789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ";
 
-		// the pieces and the .ks file as Picture Encryption saves them: the piece file at place i
-		// holds the piece key[i] - '7' of the picture cut into 6 x 6
-		private static void SaveEncrypted(Bitmap picture, string key)
+		// answers the file dialogs of Picture Encryption with a file name, and closes its message box
+		private static void Answer(Form f, string file_name)
 		{
-			int pw = picture.Width / 6, ph = picture.Height / 6;
-			Directory.CreateDirectory("sample");
-			using (BinaryWriter bw = new BinaryWriter(File.Create("apicture.ks")))
+			Button open_save = UI.ButtonOf(f, "Open") ?? UI.ButtonOf(f, "Save");
+			if (open_save == null)
 			{
-				NodeData nd = new NodeData();
-				nd.SetCount(38);
-				nd.SetChild(true);
-				nd.SetTitle("Encrypted Picture");
-				nd.WriteHeader(bw);
-				nd = new NodeData();
-				nd.SetChild(true);
-				nd.SetViewType(VIEWTYPE.VIEW_PICTURE);
-				nd.SetLocationName("Encrypted Picture");
-				nd.WriteData(bw);
-				nd.SetLocationName("apicture");
-				nd.SetHeight((short)picture.Height);
-				nd.SetWidth((short)picture.Width);
-				nd.WriteData(bw);
-				for (int i = 0; i < 36; i++)
-				{
-					int k = key[i] - '7';
-					string url = "sample/apicture_" + (i + 1) + ".png";
-					picture.Clone(new Rectangle((k % 6) * pw, (k / 6) * ph, pw, ph), picture.PixelFormat).Save(url, ImageFormat.Png);
-					nd = new NodeData();
-					nd.SetViewType(VIEWTYPE.VIEW_PICTURE);
-					nd.SetLocationName("apicture_" + (i + 1));
-					nd.SetLocationUrl(url);
-					nd.SetSibling(i != 35);
-					nd.WriteData(bw);
-				}
+				f.Close();
+				return;
 			}
+			foreach (Control c in f.Controls)
+				if (c.GetType() == typeof(ComboBox) && c.TabIndex == 1)
+					c.Text = file_name;
+			UI.Raise(open_save, "OnClick");
 		}
 
 		[Fact]
-		public void AnImportedEncryptedPictureShownWithItsKeyGivesBackTheOriginal()
+		public void APictureEncryptedByPictureEncryptionIsShownWithItsKeyAsTheOriginal()
 		{
-			using (new TempFolder())
+			using (TempFolder tmp = new TempFolder())
 			{
 				Bitmap picture = new Bitmap(60, 48, PixelFormat.Format32bppArgb);
 				for (int x = 0; x < 60; x++)
 					for (int y = 0; y < 48; y++)
 						picture.SetPixel(x, y, Color.FromArgb(255, x * 4, y * 5, (x * y) % 256));
+				picture.Save("photo.png", ImageFormat.Png);
 				string key = ORDER.Substring(11) + "87" + ORDER.Substring(2, 9);
-				SaveEncrypted(picture, key);
 
+				// Tools > Picture Encryption: open the picture, key it in, accept and save
+				PictureEncryption pe = new PictureEncryption(UI.Skin());
+				pe.SetSkin(0);
+				pe.Show();
+				UI.WithModal(delegate (Form f) { Answer(f, Path.Combine(tmp.Path, "photo.png")); },
+					delegate { UI.Raise(UI.Find<Button>(pe, "BtnOpen"), "OnClick"); });
+				TextBox code = UI.Find<TextBox>(pe, "TBxCode");
+				code.Text = key;
+				UI.Raise(code, "OnKeyPress", new KeyPressEventArgs('\r'));
+				UI.Raise(UI.Find<Button>(pe, "BtnAccept"), "OnClick");
+				UI.WithModal(delegate (Form f) { Answer(f, Path.Combine(tmp.Path, "apicture.ks")); },
+					delegate { UI.Raise(UI.Find<Button>(pe, "BtnSave"), "OnClick"); });
+				pe.Close();
+				Assert.Equal(36, Directory.GetFiles("sample", "apicture_*.png").Length);
+				Assert.Contains("Key Word \t:\t" + key, File.ReadAllText("apicture.txt"));
+
+				// the .ks imported to the shelf, and Encrypted Picture on the picture's node
 				MainWindow wnd = new MainWindow();
 				wnd.Show();
 				wnd.ImportCollections("apicture.ks");

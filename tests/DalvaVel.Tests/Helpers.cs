@@ -40,12 +40,25 @@ namespace DalvaVel.Tests
 			return (T)parent.Controls.Find(name, true)[0];
 		}
 
-		// raises a control's event as a user's click or double click does
-		public static void Raise(Control cntrl, string on_event)
+		// raises a control's event as a user's click, double click or key press does
+		public static void Raise(Control cntrl, string on_event, EventArgs e = null)
 		{
+			e = e ?? EventArgs.Empty;
 			cntrl.GetType().GetMethod(on_event, BindingFlags.Instance | BindingFlags.NonPublic, null,
-				new Type[] { typeof(EventArgs) }, null).Invoke(cntrl, new object[] { EventArgs.Empty });
+				new Type[] { e.GetType() }, null).Invoke(cntrl, new object[] { e });
 			Application.DoEvents();
+		}
+
+		// the button of a form, found by its text
+		public static Button ButtonOf(Control parent, string text)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				Button btn = c as Button;
+				if (btn != null && btn.Text == text)
+					return btn;
+			}
+			return null;
 		}
 
 		public static ImageList Skin()
@@ -56,19 +69,19 @@ namespace DalvaVel.Tests
 			return il;
 		}
 
-		// runs act while a timer answers the first modal form that opens with answer; the timer
-		// ticks on until act ends, so that the modal loop wakes to see its form closed
+		// runs act while a timer answers each modal form that opens; the timer ticks on until act
+		// ends, so that a modal loop wakes to see its form closed
 		public static void WithModal(Action<Form> answer, Action act)
 		{
 			Timer timer = new Timer();
-			bool answered = false;
+			System.Collections.ArrayList answered = new System.Collections.ArrayList();
 			timer.Interval = 200;
 			timer.Tick += delegate
 			{
 				foreach (Form f in Application.OpenForms)
-					if (f.Modal && !answered)
+					if (f.Modal && !answered.Contains(f))
 					{
-						answered = true;
+						answered.Add(f);
 						answer(f);
 						return;
 					}
