@@ -398,6 +398,7 @@ namespace DalvaVel
 		{
 			OpenFileDialog dlg = new OpenFileDialog();
 			dlg.Filter = "Library files (*.ks)|*.ks";
+			dlg.InitialDirectory = Directory.GetCurrentDirectory();
 			if(dlg.ShowDialog(this) == DialogResult.OK)
 				OpenLibrary(dlg.FileName);
 		}
@@ -446,6 +447,7 @@ namespace DalvaVel
 		{
 			SaveFileDialog dlg = new SaveFileDialog();
 			dlg.Filter = "Library files (*.ks)|*.ks";
+			dlg.InitialDirectory = Directory.GetCurrentDirectory();
 			if(dlg.ShowDialog(this) == DialogResult.OK)
 				SaveLibraryAs(dlg.FileName);
 		}
@@ -588,6 +590,7 @@ namespace DalvaVel
 		{
 			OpenFileDialog dlg = new OpenFileDialog();
 			dlg.Filter = "Library files (*.ks)|*.ks";
+			dlg.InitialDirectory = Directory.GetCurrentDirectory();
 			if(dlg.ShowDialog(this) == DialogResult.OK)
 				ImportCollections(dlg.FileName);
 		}
@@ -616,6 +619,7 @@ namespace DalvaVel
 				return;
 			SaveFileDialog dlg = new SaveFileDialog();
 			dlg.Filter = "Library files (*.ks)|*.ks";
+			dlg.InitialDirectory = Directory.GetCurrentDirectory();
 			if(dlg.ShowDialog(this) == DialogResult.OK)
 			{
 				BinaryWriter writer = lib_handler.OpenFileWriter(dlg.FileName);

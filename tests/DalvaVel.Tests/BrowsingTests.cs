@@ -36,19 +36,8 @@ namespace DalvaVel.Tests
 			string s = "";
 			foreach (Control c in panel.Controls)
 				if (c.Visible)
-					s += UrlCombo(c).Text + "@" + c.Location.X + "," + c.Location.Y + " ";
+					s += UI.UrlCombo(c).Text + "@" + c.Location.X + "," + c.Location.Y + " ";
 			return s.Trim();
-		}
-
-		private static ComboBox UrlCombo(Control parent)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				ComboBox combo = c as ComboBox ?? UrlCombo(c);
-				if (combo != null)
-					return combo;
-			}
-			return null;
 		}
 
 		[Fact]

@@ -11,21 +11,6 @@ namespace DalvaVel.Tests
 	{
 		private const string ORDER = "789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ";
 
-		// answers the file dialogs of Picture Encryption with a file name, and closes its message box
-		private static void Answer(Form f, string file_name)
-		{
-			Button open_save = UI.ButtonOf(f, "Open") ?? UI.ButtonOf(f, "Save");
-			if (open_save == null)
-			{
-				f.Close();
-				return;
-			}
-			foreach (Control c in f.Controls)
-				if (c.GetType() == typeof(ComboBox) && c.TabIndex == 1)
-					c.Text = file_name;
-			UI.Raise(open_save, "OnClick");
-		}
-
 		[Fact]
 		public void APictureEncryptedByPictureEncryptionIsShownWithItsKeyAsTheOriginal()
 		{
@@ -42,13 +27,13 @@ namespace DalvaVel.Tests
 				PictureEncryption pe = new PictureEncryption(UI.Skin());
 				pe.SetSkin(0);
 				pe.Show();
-				UI.WithModal(delegate (Form f) { Answer(f, Path.Combine(tmp.Path, "photo.png")); },
+				UI.WithModal(delegate (Form f) { UI.AnswerFileDialog(f, Path.Combine(tmp.Path, "photo.png")); },
 					delegate { UI.Raise(UI.Find<Button>(pe, "BtnOpen"), "OnClick"); });
 				TextBox code = UI.Find<TextBox>(pe, "TBxCode");
 				code.Text = key;
 				UI.Raise(code, "OnKeyPress", new KeyPressEventArgs('\r'));
 				UI.Raise(UI.Find<Button>(pe, "BtnAccept"), "OnClick");
-				UI.WithModal(delegate (Form f) { Answer(f, Path.Combine(tmp.Path, "apicture.ks")); },
+				UI.WithModal(delegate (Form f) { UI.AnswerFileDialog(f, Path.Combine(tmp.Path, "apicture.ks")); },
 					delegate { UI.Raise(UI.Find<Button>(pe, "BtnSave"), "OnClick"); });
 				pe.Close();
 				Assert.Equal(36, Directory.GetFiles("sample", "apicture_*.png").Length);

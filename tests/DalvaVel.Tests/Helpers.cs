@@ -29,7 +29,11 @@ namespace DalvaVel.Tests
 		public void Dispose()
 		{
 			Directory.SetCurrentDirectory(old_dir);
-			try { Directory.Delete(Path, true); } catch (IOException) { }
+			// the folder itself stays: Mono's file dialogs open in the last folder they used
+			foreach (string dir in Directory.GetDirectories(Path))
+				Directory.Delete(dir, true);
+			foreach (string file in Directory.GetFiles(Path))
+				File.Delete(file);
 		}
 	}
 
@@ -82,13 +86,41 @@ namespace DalvaVel.Tests
 					if (f.Modal && !answered.Contains(f))
 					{
 						answered.Add(f);
-						answer(f);
+												// posted, so that a modal form the answer opens is answered in turn
+						f.BeginInvoke(answer, f);
 						return;
 					}
 			};
 			timer.Start();
 			act();
 			timer.Stop();
+		}
+
+		// the url combo of a browser pack
+		public static ComboBox UrlCombo(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				ComboBox combo = c as ComboBox ?? UrlCombo(c);
+				if (combo != null)
+					return combo;
+			}
+			return null;
+		}
+
+		// answers a file dialog with a file name, and closes a message box
+		public static void AnswerFileDialog(Form f, string file_name)
+		{
+			Button open_save = ButtonOf(f, "Open") ?? ButtonOf(f, "Save");
+			if (open_save == null)
+			{
+				f.Close();
+				return;
+			}
+			foreach (Control c in f.Controls)
+				if (c.GetType() == typeof(ComboBox) && c.TabIndex == 1)
+					c.Text = file_name;
+			Raise(open_save, "OnClick");
 		}
 
 		// the shelf's collection opened as a study place, and its tree

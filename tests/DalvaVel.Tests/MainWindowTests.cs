@@ -94,5 +94,143 @@ namespace DalvaVel.Tests
 				wnd.Close();
 			}
 		}
+
+		[Fact]
+		public void ShelfItemsLockExportImportBrowseTheFrontCoverAndMoveOut()
+		{
+			using (TempFolder tmp = new TempFolder())
+			{
+				MainWindow wnd = Start();
+				ListView shelf = Shelf(wnd);
+				TreeView tv = UI.OpenStudyPlace(wnd, 0);
+				wnd.RunMenuItem("Lock View");
+				Assert.False(tv.Enabled);
+				Assert.Equal(1, shelf.Items[0].StateImageIndex);
+
+				UI.WithModal(delegate (Form f) { UI.AnswerFileDialog(f, Path.Combine(tmp.Path, "out.ks")); },
+					delegate { wnd.RunMenuItem("Export"); });
+				wnd.ImportCollections("out.ks");
+				Assert.Equal(2, shelf.Items.Count);
+				Assert.True(((NodeData)((TreeNode)shelf.Items[1].Tag).Tag).IsCollectionViewLocked());
+
+				shelf.Items[1].Selected = true;
+				wnd.RunMenuItem("Front Cover");
+				Panel single = UI.Find<Panel>(wnd, "SingleBrowser");
+				Assert.Equal("http://www.homepage.example", UI.UrlCombo(single).Text);
+
+				shelf.Items[0].Selected = true;
+				wnd.RunMenuItem("Move Out");
+				Assert.Single(shelf.Items);
+				Assert.Empty(UI.Find<TabControl>(wnd, "StudyPlaces").TabPages);
+				wnd.Close();
+			}
+		}
+
+		[Fact]
+		public void PropertiesEditTheSelectedNode()
+		{
+			using (new TempFolder())
+			{
+				MainWindow wnd = Start();
+				TreeView tv = UI.OpenStudyPlace(wnd, 0);
+				tv.SelectedNode = tv.Nodes[0];
+				UI.WithModal(delegate (Form f)
+				{
+					UI.Find<TextBox>(f, "TBTitle").Text = "Renamed";
+					UI.Find<ComboBox>(f, "CBColumns").SelectedIndex = 3;
+					UI.Raise(UI.Find<Button>(f, "OK"), "OnClick");
+				}, delegate { wnd.RunMenuItem("Properties"); });
+				Assert.Equal("Renamed", tv.Nodes[0].Text);
+				Assert.Equal(VIEWCOLUMNS.FOUR, ((NodeData)tv.Nodes[0].Tag).GetViewColumns());
+				wnd.Close();
+			}
+		}
+
+		private static OBROTOMenuControl OpenPopup()
+		{
+			OBROTOMenuControl shown = null;
+			foreach (Form f in Application.OpenForms)
+				if (f is OBROTOMenuControl && f.Visible)
+					shown = (OBROTOMenuControl)f;
+			return shown;
+		}
+
+		// a user's pointer entering a popup's item, then clicking it
+		private static void ClickItem(OBROTOMenuControl mnu, string name, bool click)
+		{
+			foreach (Control lbl in mnu.GetTextPanel().Controls)
+				if (lbl.Text.Trim() == name)
+				{
+					UI.Raise(lbl, "OnMouseEnter");
+					if (click)
+						UI.Raise(lbl, "OnClick");
+					return;
+				}
+		}
+
+		[Fact]
+		public void PopupsRunTheClickedItemAndOpenSubmenus()
+		{
+			using (new TempFolder())
+			{
+				MainWindow wnd = Start();
+				UI.Raise(UI.Find<Label>(wnd, "LblFile"), "OnClick");
+				OBROTOMenuControl file = OpenPopup();
+				Assert.NotNull(file);
+				ClickItem(file, "New", true);
+				Assert.False(file.Visible);
+				Assert.Equal(2, Shelf(wnd).Items.Count);
+
+				TreeView tv = UI.OpenStudyPlace(wnd, 0);
+				tv.SelectedNode = tv.Nodes[0];
+				UI.Raise(tv, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+				OBROTOMenuControl study_place = OpenPopup();
+				ClickItem(study_place, "New", false);
+				OBROTOMenuControl sub = OpenPopup();
+				Assert.NotSame(study_place, sub);
+				Assert.True(study_place.Visible);
+				ClickItem(sub, "Heading", true);
+				Assert.False(sub.Visible);
+				Assert.False(study_place.Visible);
+				Assert.Equal(2, tv.Nodes.Count);
+				wnd.Close();
+			}
+		}
+
+		[Fact]
+		public void ATailoredPageKeepsTheWebTailorsPiecesInTheLibraryFile()
+		{
+			using (new TempFolder())
+			{
+				MainWindow wnd = Start();
+				TreeView tv = UI.OpenStudyPlace(wnd, 0);
+				tv.SelectedNode = tv.Nodes[0];
+				wnd.RunMenuItem("Tailored Page");
+				TreeNode page = tv.Nodes[0].Nodes[0];
+				Assert.Equal(VIEWTYPE.TAILORED, ((NodeData)page.Tag).GetViewType());
+
+				tv.SelectedNode = page;
+				wnd.RunMenuItem("The Web Tailor");
+				PoshaakMahal tailor = null;
+				foreach (Form f in Application.OpenForms)
+					if (f is PoshaakMahal)
+						tailor = (PoshaakMahal)f;
+				CutPieceInfo cpi = new CutPieceInfo();
+				cpi.SetDocUrl("http://news.example/");
+				cpi.SetElementID("news");
+				tailor.GetTailoredCPIList().Add(cpi);
+				tailor.Close();
+				Assert.Same(cpi, Assert.Single(((NodeData)page.Tag).GetTailoredData()));
+
+				wnd.RunMenuItem("Save");
+				wnd.Close();
+				wnd = Start();
+				page = UI.OpenStudyPlace(wnd, 0).Nodes[0].Nodes[0];
+				NodeData nd = (NodeData)page.Tag;
+				Assert.Equal("news", ((CutPieceInfo)Assert.Single(nd.GetTailoredData())).GetElementID());
+				Assert.Equal("obroto_default.css", nd.GetStyleSheetName());
+				wnd.Close();
+			}
+		}
 	}
 }
