@@ -394,28 +394,42 @@ namespace DalvaVel
 			MarkShelfItemChanged(LVShelf.Items[LVShelf.Items.Count - 1]);
 		}
 
-		private void OpenLibrary()
+		// a library file chosen in the dialog, or null
+		private string AskFileName(FileDialog dlg)
 		{
-			OpenFileDialog dlg = new OpenFileDialog();
 			dlg.Filter = "Library files (*.ks)|*.ks";
 			dlg.InitialDirectory = Directory.GetCurrentDirectory();
 			if(dlg.ShowDialog(this) == DialogResult.OK)
-				OpenLibrary(dlg.FileName);
+				return dlg.FileName;
+			return null;
+		}
+
+		// the collections of a library file, or null when it can't be read
+		private ArrayList ReadLibraryFile(string file_name, string caption)
+		{
+			BinaryReader reader = lib_handler.GetFileReader(file_name);
+			if(reader == null)
+				return null;
+			ArrayList ks_items = lib_handler.LoadDataFailSafe(reader);
+			reader.Close();
+			if(ks_items == null)
+				MessageBox.Show("The file is corrupted", caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			return ks_items;
+		}
+
+		private void OpenLibrary()
+		{
+			string file_name = AskFileName(new OpenFileDialog());
+			if(file_name != null)
+				OpenLibrary(file_name);
 		}
 
 		// the collections of another library file take the shelf
 		public void OpenLibrary(string file_name)
 		{
-			BinaryReader reader = lib_handler.GetFileReader(file_name);
-			if(reader == null)
-				return;
-			ArrayList ks_items = lib_handler.LoadDataFailSafe(reader);
-			reader.Close();
+			ArrayList ks_items = ReadLibraryFile(file_name, "Open");
 			if(ks_items == null)
-			{
-				MessageBox.Show("The library file is corrupted", "Open", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return;
-			}
 			tvw_handler.RemoveAllTreeViews();
 			LVShelf.Items.Clear();
 			UseLibraryFile(file_name);
@@ -445,11 +459,9 @@ namespace DalvaVel
 
 		private void SaveLibraryAs()
 		{
-			SaveFileDialog dlg = new SaveFileDialog();
-			dlg.Filter = "Library files (*.ks)|*.ks";
-			dlg.InitialDirectory = Directory.GetCurrentDirectory();
-			if(dlg.ShowDialog(this) == DialogResult.OK)
-				SaveLibraryAs(dlg.FileName);
+			string file_name = AskFileName(new SaveFileDialog());
+			if(file_name != null)
+				SaveLibraryAs(file_name);
 		}
 
 		public void SaveLibraryAs(string file_name)
@@ -588,26 +600,17 @@ namespace DalvaVel
 
 		private void ImportCollections()
 		{
-			OpenFileDialog dlg = new OpenFileDialog();
-			dlg.Filter = "Library files (*.ks)|*.ks";
-			dlg.InitialDirectory = Directory.GetCurrentDirectory();
-			if(dlg.ShowDialog(this) == DialogResult.OK)
-				ImportCollections(dlg.FileName);
+			string file_name = AskFileName(new OpenFileDialog());
+			if(file_name != null)
+				ImportCollections(file_name);
 		}
 
 		// puts the collections of a .ks file onto the shelf
 		public void ImportCollections(string file_name)
 		{
-			BinaryReader reader = lib_handler.GetFileReader(file_name);
-			if(reader == null)
-				return;
-			ArrayList ks_items = lib_handler.LoadDataFailSafe(reader);
-			reader.Close();
+			ArrayList ks_items = ReadLibraryFile(file_name, "Import");
 			if(ks_items == null)
-			{
-				MessageBox.Show("The file is corrupted", "Import", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return;
-			}
 			ShowCollections(ks_items);
 			tvw_handler.SetDataChanged(true);
 		}
@@ -617,12 +620,10 @@ namespace DalvaVel
 			ListViewItem lvi = GetSelectedShelfItem();
 			if(lvi == null)
 				return;
-			SaveFileDialog dlg = new SaveFileDialog();
-			dlg.Filter = "Library files (*.ks)|*.ks";
-			dlg.InitialDirectory = Directory.GetCurrentDirectory();
-			if(dlg.ShowDialog(this) == DialogResult.OK)
+			string file_name = AskFileName(new SaveFileDialog());
+			if(file_name != null)
 			{
-				BinaryWriter writer = lib_handler.OpenFileWriter(dlg.FileName);
+				BinaryWriter writer = lib_handler.OpenFileWriter(file_name);
 				if(writer != null)
 				{
 					lib_handler.WriteLibItem(writer, (TreeNode)lvi.Tag, false);

@@ -66,6 +66,25 @@ namespace DalvaVel.Tests
 				Assert.False(back.Enabled);
 				UI.Raise(forward, "OnClick");
 				Assert.Equal("http://b1.example/@5,5 http://b2.example/@410,5", Shown(multiple));
+
+				// the multiple view's label, clicked again, hides the packs' control panels, then shows them
+				Label multiple_label = UI.Find<Label>(wnd, "LblMultiBrowsers");
+				ComboBox combo = null;
+				foreach (Control c in multiple.Controls)
+					if (c.Visible && combo == null)
+						combo = UI.UrlCombo(c);
+				UI.Raise(multiple_label, "OnClick");
+				Assert.False(combo.Parent.Visible);
+				UI.Raise(multiple_label, "OnClick");
+				Assert.True(combo.Parent.Visible);
+
+				// a pack's close button, its rightmost, takes it away
+				Button close = null;
+				foreach (Control c in combo.Parent.Controls)
+					if (c is Button && (close == null || c.Left > close.Left))
+						close = (Button)c;
+				UI.Raise(close, "OnClick");
+				Assert.Equal("http://b2.example/@410,5", Shown(multiple));
 				wnd.Close();
 			}
 		}
