@@ -69,11 +69,10 @@ namespace DalvaVel
 			{
 				TreeNode tnd = (TreeNode)en.Current;
 				NodeData nd = (NodeData)tnd.Tag;
-				if(nd.GetLocationUrl().Equals("") || nd.GetViewType() != VIEWTYPE.DEFAULT)
+				if(!IsSite(nd))
 					continue;
 				BrowserPack bpk = NewBrowserPack(nd);
 				bpk.SetGroupHeader(header);
-				bpk.SetNodeData(nd);
 				bpk.SetTreeNode(tnd);
 				list.Add(bpk);
 			}
@@ -94,6 +93,12 @@ namespace DalvaVel
 			}
 		}
 
+		// a heading's child that is browsed with it: a plain site, not a heading, tailored page or picture
+		private static bool IsSite(NodeData nd)
+		{
+			return !nd.GetLocationUrl().Equals("") && nd.GetViewType() == VIEWTYPE.DEFAULT;
+		}
+
 		// shows the heading's sites side by side in a linear browser
 		public void GoFilmstrip(TreeNode heading)
 		{
@@ -102,7 +107,7 @@ namespace DalvaVel
 			while(en.MoveNext())
 			{
 				NodeData nd = (NodeData)((TreeNode)en.Current).Tag;
-				if(!nd.GetLocationUrl().Equals("") && nd.GetViewType() == VIEWTYPE.DEFAULT)
+				if(IsSite(nd))
 					urls.Add(nd.GetLocationUrl());
 			}
 			if(urls.Count == 0)

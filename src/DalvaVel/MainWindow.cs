@@ -557,13 +557,14 @@ namespace DalvaVel
 			ListViewItem lvi = GetSelectedShelfItem();
 			if(lvi == null)
 				return;
+			NodeData nd = GetHeader(lvi);
 			CollectionProperties cp = new CollectionProperties(ILSkin);
 			cp.SetSkin(0);
-			cp.InitializeData(GetHeader(lvi));
+			cp.InitializeData(nd);
 			if(cp.ShowDialog(this) == DialogResult.OK)
 			{
-				lvi.Text = GetHeader(lvi).GetTitle();
-				lvi.ImageIndex = (int)GetHeader(lvi).GetCollectionType();
+				lvi.Text = nd.GetTitle();
+				lvi.ImageIndex = (int)nd.GetCollectionType();
 				MarkShelfItemChanged(lvi);
 			}
 		}
@@ -669,8 +670,7 @@ namespace DalvaVel
 			vsc.SetSkin(0);
 			vsc.InitializeData(nd);
 			vsc.ShowDialog(this);
-			if(!tnd.Text.Equals(nd.GetLocationName()))
-				tnd.Text = nd.GetLocationName();
+			tnd.Text = nd.GetLocationName();
 			MarkShelfItemChanged((ListViewItem)tnd.TreeView.Tag);
 		}
 
