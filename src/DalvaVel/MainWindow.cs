@@ -674,16 +674,13 @@ namespace DalvaVel
 			MarkShelfItemChanged((ListViewItem)tnd.TreeView.Tag);
 		}
 
-		// Go browses a heading's sites in the multiple view, or a site in the single view
+		// Go browses a heading's sites in the multiple view or, with filmstrip, side by side
 		private void GoBrowsing(bool filmstrip)
 		{
 			TreeNode tnd = GetSelectedNode();
 			if(tnd == null)
 				return;
-			NodeData nd = (NodeData)tnd.Tag;
-			if(!nd.GetLocationUrl().Equals(""))
-				browsing_manager.GoBrowsingSingle(nd);
-			else if(filmstrip)
+			if(filmstrip)
 				browsing_manager.GoFilmstrip(tnd);
 			else
 				browsing_manager.GoBrowsingMultiple(tnd);
@@ -714,8 +711,13 @@ namespace DalvaVel
 		private void LVShelf_DoubleClick(object sender, EventArgs e)
 		{
 			ListViewItem lvi = GetSelectedShelfItem();
-			if(lvi != null)
-				tvw_handler.AddNewTabPage(lvi);
+			if(lvi == null)
+				return;
+			int tabs = TCStudyPlaces.TabPages.Count;
+			tvw_handler.AddNewTabPage(lvi);
+			// a locked collection's newly opened study place starts disabled
+			if(TCStudyPlaces.TabPages.Count > tabs && GetHeader(lvi).IsCollectionViewLocked())
+				tvw_handler.StudySpaceProtection(lvi);
 		}
 
 		private void LblSingleBrowser_Click(object sender, EventArgs e)

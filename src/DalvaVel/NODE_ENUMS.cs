@@ -27,8 +27,10 @@ namespace DalvaVel
     {
         VO_HORIZONTAL,
         VO_VERTICAL,
-        HORIZONTAL = VO_HORIZONTAL,
-        VERTICLE = VO_VERTICAL
+        // the chooser's HORIZONTAL ("Columns") previews a row of N, which DisplayHandler lays out for VO_VERTICAL
+        HORIZONTAL = VO_VERTICAL,
+        // the chooser's VERTICLE ("Rows") previews a column of N, which DisplayHandler lays out for VO_HORIZONTAL
+        VERTICLE = VO_HORIZONTAL
     }
 
     // VC_NORMAL (TREE) shows a browser's control panel, VC_MINIMAL (NONE) hides it.

@@ -11,14 +11,12 @@ namespace DalvaVel.Tests
 {
 	public class BrowsingTests
 	{
-		// a collection of two headings, A with three sites laid out 2 in a row, and B with two
+		// a collection of two headings, A with three sites in boxes of 200 by 150, and B with two
 		private static MainWindow StartWithHeadings(out TreeView tv)
 		{
 			TreeNode a = UI.Heading("A", UI.Node(UI.Site("a1", "http://a1.example/")),
 				UI.Node(UI.Site("a2", "http://a2.example/")), UI.Node(UI.Site("a3", "http://a3.example/")));
 			NodeData layout = (NodeData)a.Tag;
-			layout.SetViewColumns(VIEWCOLUMNS.TWO);
-			layout.SetViewOrientation(VIEWORIENTATION.VO_VERTICAL);
 			layout.SetWidth(200);
 			layout.SetHeight(150);
 			TreeNode b = UI.Heading("B", UI.Node(UI.Site("b1", "http://b1.example/")), UI.Node(UI.Site("b2", "http://b2.example/")));
@@ -49,11 +47,22 @@ namespace DalvaVel.Tests
 				MainWindow wnd = StartWithHeadings(out tv);
 				Panel multiple = UI.Find<Panel>(wnd, "MultipleBrowser");
 
+				// Properties > Layout: Verticle, Rows 2 previews a column of two, and so the view lays A out
 				tv.SelectedNode = tv.Nodes[0];
+				bool default_horizontal = false;
+				UI.WithModal(delegate (Form f)
+				{
+					default_horizontal = UI.Find<RadioButton>(f, "RBHorizontal").Checked;
+					UI.Find<RadioButton>(f, "RBVerticle").Checked = true;
+					UI.Find<ComboBox>(f, "CBColumns").SelectedIndex = 1;
+					UI.Raise(UI.Find<Button>(f, "OK"), "OnClick");
+				}, delegate { wnd.RunMenuItem("Properties"); });
+				Assert.True(default_horizontal);
 				wnd.RunMenuItem("Go");
-				Assert.Equal("http://a1.example/@5,5 http://a2.example/@210,5 http://a3.example/@5,160", Shown(multiple));
+				Assert.Equal("http://a1.example/@5,5 http://a2.example/@5,160 http://a3.example/@210,5", Shown(multiple));
 				Assert.Equal(0, multiple.Parent.Controls.GetChildIndex(multiple));
 
+				// B keeps the default, Horizontal, Columns 2: a row of two
 				tv.SelectedNode = tv.Nodes[1];
 				wnd.RunMenuItem("Go");
 				Assert.Equal("http://b1.example/@5,5 http://b2.example/@410,5", Shown(multiple));
@@ -62,7 +71,7 @@ namespace DalvaVel.Tests
 				Assert.True(back.Enabled);
 				Assert.False(forward.Enabled);
 				UI.Raise(back, "OnClick");
-				Assert.Equal("http://a1.example/@5,5 http://a2.example/@210,5 http://a3.example/@5,160", Shown(multiple));
+				Assert.Equal("http://a1.example/@5,5 http://a2.example/@5,160 http://a3.example/@210,5", Shown(multiple));
 				Assert.False(back.Enabled);
 				UI.Raise(forward, "OnClick");
 				Assert.Equal("http://b1.example/@5,5 http://b2.example/@410,5", Shown(multiple));
@@ -90,7 +99,7 @@ namespace DalvaVel.Tests
 		}
 
 		[Fact]
-		public void GoOnASiteBrowsesItAloneAndGoFilmstripShowsTheHeadingsSites()
+		public void ASiteDoubleClickedIsBrowsedAloneAndGoFilmstripShowsTheHeadingsSites()
 		{
 			using (new TempFolder())
 			{
@@ -99,7 +108,7 @@ namespace DalvaVel.Tests
 				Panel single = UI.Find<Panel>(wnd, "SingleBrowser");
 
 				tv.SelectedNode = tv.Nodes[0].Nodes[1];
-				wnd.RunMenuItem("Go");
+				UI.Raise(tv, "OnDoubleClick");
 				Assert.Equal("http://a2.example/@0,0", Shown(single));
 				Assert.Equal(0, single.Parent.Controls.GetChildIndex(single));
 

@@ -87,7 +87,7 @@ namespace DalvaVel.Tests
 			NodeData nd = UI.Site("Tailored", "Multiple URLs");
 			nd.SetViewType(VIEWTYPE.TAILORED);
 			nd.SetViewColumns(VIEWCOLUMNS.THREE);
-			nd.SetViewOrientation(VIEWORIENTATION.HORIZONTAL);
+			nd.SetViewOrientation(VIEWORIENTATION.VERTICLE);
 			nd.SetViewCharacter(VIEWCHARACTER.NONE);
 			nd.SetWidth(250);
 			nd.SetHeight(180);
@@ -115,7 +115,7 @@ namespace DalvaVel.Tests
 					back.HasSibling(), back.GetWidth(), back.GetHeight(), back.GetStyleSheetName()));
 			Assert.Equal(VIEWTYPE.TAILORED, back.GetViewType());
 			Assert.Equal(VIEWCOLUMNS.THREE, back.GetViewColumns());
-			Assert.Equal(VIEWORIENTATION.HORIZONTAL, back.GetViewOrientation());
+			Assert.Equal(VIEWORIENTATION.VERTICLE, back.GetViewOrientation());
 			Assert.Equal(VIEWCHARACTER.NONE, back.GetViewCharacter());
 			CutPieceInfo piece = (CutPieceInfo)Assert.Single(back.GetTailoredData());
 			Assert.Equal("http://news.example/index.htm|news|DIV|{X=277,Y=10}|163|170",

@@ -78,6 +78,27 @@ namespace DalvaVel.Tests
 		}
 
 		[Fact]
+		public void ASiteDroppedOnAHeadingIsKeptInTheLibraryFile()
+		{
+			using (new TempFolder())
+			{
+				MainWindow wnd = Start();
+				TreeView tv = UI.OpenStudyPlace(wnd, 0);
+				tv.SelectedNode = tv.Nodes[0];
+				DataObject data = new DataObject(UI.Site("Dropped", "http://dropped.example/"));
+				UI.Raise(tv, "OnDragDrop", new DragEventArgs(data, 0, 5, 5, DragDropEffects.All, DragDropEffects.Copy));
+				Assert.Equal("Dropped", tv.Nodes[0].Nodes[0].Text);
+
+				wnd.RunMenuItem("Save");
+				wnd.Close();
+				wnd = Start();
+				TreeNode site = UI.OpenStudyPlace(wnd, 0).Nodes[0].Nodes[0];
+				Assert.Equal("Dropped http://dropped.example/", site.Text + " " + ((NodeData)site.Tag).GetLocationUrl());
+				wnd.Close();
+			}
+		}
+
+		[Fact]
 		public void AProtectedCollectionRefusesANewHeading()
 		{
 			using (new TempFolder())
@@ -102,16 +123,23 @@ namespace DalvaVel.Tests
 			{
 				MainWindow wnd = Start();
 				ListView shelf = Shelf(wnd);
+				shelf.Items[0].Selected = true;
+				wnd.RunMenuItem("Lock View");
+				Assert.Equal(1, shelf.Items[0].StateImageIndex);
 				TreeView tv = UI.OpenStudyPlace(wnd, 0);
+				Assert.False(tv.Enabled);
+				UI.OpenStudyPlace(wnd, 0);					// already open: no new tab, still locked
+				Assert.False(tv.Enabled);
+				wnd.RunMenuItem("Lock View");
+				Assert.True(tv.Enabled);
 				wnd.RunMenuItem("Lock View");
 				Assert.False(tv.Enabled);
-				Assert.Equal(1, shelf.Items[0].StateImageIndex);
 
 				UI.WithModal(delegate (Form f) { UI.AnswerFileDialog(f, Path.Combine(tmp.Path, "out.ks")); },
 					delegate { wnd.RunMenuItem("Export"); });
 				wnd.ImportCollections("out.ks");
 				Assert.Equal(2, shelf.Items.Count);
-				Assert.True(((NodeData)((TreeNode)shelf.Items[1].Tag).Tag).IsCollectionViewLocked());
+				Assert.False(UI.OpenStudyPlace(wnd, 1).Enabled);
 
 				shelf.Items[1].Selected = true;
 				wnd.RunMenuItem("Front Cover");
@@ -121,7 +149,7 @@ namespace DalvaVel.Tests
 				shelf.Items[0].Selected = true;
 				wnd.RunMenuItem("Move Out");
 				Assert.Single(shelf.Items);
-				Assert.Empty(UI.Find<TabControl>(wnd, "StudyPlaces").TabPages);
+				Assert.Single(UI.Find<TabControl>(wnd, "StudyPlaces").TabPages);	// the imported one's stays
 				wnd.Close();
 			}
 		}
