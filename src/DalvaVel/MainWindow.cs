@@ -711,13 +711,8 @@ namespace DalvaVel
 		private void LVShelf_DoubleClick(object sender, EventArgs e)
 		{
 			ListViewItem lvi = GetSelectedShelfItem();
-			if(lvi == null)
-				return;
-			int tabs = TCStudyPlaces.TabPages.Count;
-			tvw_handler.AddNewTabPage(lvi);
-			// a locked collection's newly opened study place starts disabled
-			if(TCStudyPlaces.TabPages.Count > tabs && GetHeader(lvi).IsCollectionViewLocked())
-				tvw_handler.StudySpaceProtection(lvi);
+			if(lvi != null)
+				tvw_handler.AddNewTabPage(lvi);
 		}
 
 		private void LblSingleBrowser_Click(object sender, EventArgs e)

@@ -488,6 +488,7 @@ namespace DalvaVel
 					while(src_en.MoveNext());
 				}
 				treeview.Tag	= lstvw_itm;
+				treeview.Enabled = !((NodeData)tn_src.Tag).IsCollectionViewLocked();	// a locked collection opens locked
 
 				string			name;
 				name			= ((NodeData)tn_src.Tag).GetTitle();
