@@ -179,10 +179,10 @@ public class DisplayHandler : IDisposable
 			this.multipleBrowserPanel.AutoScrollPosition = temp_pt;
 			hp = vp = 5; col_ctr = row_ctr = 0;
 			
-			// With show-all off, only the latest batch is placed; the older entries are hidden
-			// below.
+			// With show-all off, only the latest batch, or as much of it as the list keeps, is
+			// placed; the older entries are hidden below.
 			count = this.maxCtr;
-			if(this.preferences.GetShowAllBrowsingWindows() != true)
+			if(this.preferences.GetShowAllBrowsingWindows() != true && this.curCtr < count)
 				count = this.curCtr;
 
 			for(ctr = 0; ctr < count; ctr++)
@@ -234,6 +234,8 @@ public class DisplayHandler : IDisposable
 			if(this.displayList.Count > this.maxBrowsers)
 			{
 				max = this.maxBrowsers; 
+				for(System.Int32 i = max; i < this.displayList.Count; i++)
+					((BrowserPack) this.displayList[i]).GetRapperPanel().Hide();
 				System.Int32 diff = this.displayList.Count - max;
 				this.displayList.RemoveRange(max, diff);
 			}

@@ -43,17 +43,21 @@ public class DocumentAnalyzer: IDisposable
 
         string med = null;
         string s = pLink.OuterHtml;
-        int index = s.IndexOf("src");
+        int index = s.IndexOf("src=");
         if (index != -1)
         {
 
-            index = s.IndexOf("\"", index);
-            if (index != -1)
+            index = index + 3;                  // the '=', or the quote after it
+            char[] ends = { ' ', '>' };         // an unquoted value ends at a space or the tag's end
+            if (s[index + 1] == '"')
             {
-                int i_lnk_start = index + 1;
-                int i_lnk_finish = s.IndexOf("\"", i_lnk_start);
-                med = s.Substring(i_lnk_start, i_lnk_finish - index - 1);
+                index = index + 1;
+                ends = new char[] { '"' };
             }
+            int i_lnk_start = index + 1;
+            int i_lnk_finish = s.IndexOfAny(ends, i_lnk_start);
+            if (i_lnk_finish != -1)
+                med = s.Substring(i_lnk_start, i_lnk_finish - index - 1);
         }
         return med;
     }
@@ -61,22 +65,13 @@ public class DocumentAnalyzer: IDisposable
     private string ValidateLink(HtmlDocument pDoc, string lnkStr)
     {
         string s;
+        Uri abs;
         string med = null;
         if (lnkStr.StartsWith("/"))
         {
-            med = pDoc.Url.Host + lnkStr;
+            med = pDoc.Url.GetLeftPart(UriPartial.Authority) + lnkStr;
         }
-        else if (lnkStr.IndexOf(".co") == -1 &&
-                 lnkStr.IndexOf(".me") == -1 &&
-                 lnkStr.IndexOf(".org") == -1 &&
-                 lnkStr.IndexOf(".com") == -1 &&
-                 lnkStr.IndexOf(".net") == -1 &&
-                 lnkStr.IndexOf(".info") == -1 &&
-                 lnkStr.IndexOf(".name") == -1 &&
-                 lnkStr.IndexOf(".ws") == -1 &&
-                 lnkStr.IndexOf(".bz") == -1 &&
-                 lnkStr.IndexOf(".biz") == -1 &&
-                 lnkStr.IndexOf(".us") == -1)
+        else if (!Uri.TryCreate(lnkStr, UriKind.Absolute, out abs))     // relative to the page's folder
         {
             s = pDoc.Url.AbsoluteUri;
             int index = s.LastIndexOf("/");

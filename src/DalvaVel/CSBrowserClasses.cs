@@ -285,7 +285,7 @@ namespace DalvaVel
 			if(this.indicator_pnl != null)
 			{
 				o_color = System.Drawing.Color.Orange;
-				this.indicator_pnl.BackColor =  o_color;
+				this.indicator_pnl.BeginInvoke(new MethodInvoker(delegate { this.indicator_pnl.BackColor = o_color; }));
 			}
 			// Start Stop watch
 			this.cpi.StopWatch(true);
@@ -315,24 +315,30 @@ namespace DalvaVel
 		}
 
 		/// <summary>
-		/// Runs on a thread-pool thread, since no SynchronizingObject is set. The download is not
-		/// cancelled; if it still completes, DownloadStringCompleted overwrites the empty juice and
-		/// sets the event again.
+		/// Runs on a thread-pool thread, since no SynchronizingObject is set, so the panel is
+		/// coloured through BeginInvoke. A download that has already completed is left as it is. The
+		/// download is not cancelled; if it still completes, DownloadStringCompleted overwrites the
+		/// empty juice and sets the event again.
 		/// </summary>
 		public void Timer_Elapsed(object sender, ElapsedEventArgs e)
 		{
 			System.Drawing.Color lg_color;
 			
-			this.cpi.StopWatch(false);
-			
-			this.juice = "";
-			this.op_complete = true;
+			lock(this)
+			{
+				if(this.op_complete)
+					return;
+				this.cpi.StopWatch(false);
+				
+				this.juice = "";
+				this.op_complete = true;
+			}
 			
 			// Start finalize User Interactivity
 			if(this.indicator_pnl != null)
 			{
 				lg_color = System.Drawing.Color.LightGreen;
-				this.indicator_pnl.BackColor =  lg_color;
+				this.indicator_pnl.BeginInvoke(new MethodInvoker(delegate { this.indicator_pnl.BackColor = lg_color; }));
 			}
 			// preempt MCPs, if there is a need
 			this.m_r_event.Set();
@@ -343,21 +349,28 @@ namespace DalvaVel
 		{
 			System.Drawing.Color lg_color;
 			
-			// e.Result throws when the download failed; the finally block still sets the event,
-			// and juice and op_complete keep their values.
+			// e.Result throws when the download failed; the bee is then fed with no juice, and the
+			// finally block still sets the event.
 			try
 			{
 				this.timer.Stop();
-				this.cpi.StopWatch(false);
-				this.juice = String.Copy(e.Result);
-				
-				this.op_complete = true;
+				lock(this)
+				{
+					this.cpi.StopWatch(false);
+					this.juice = String.Copy(e.Result);
+					this.op_complete = true;
+				}
 				// Start finalize User Interactivity
 				if(this.indicator_pnl != null)
 				{
 					lg_color = System.Drawing.Color.LightGreen;
-					this.indicator_pnl.BackColor =  lg_color;
+					this.indicator_pnl.BeginInvoke(new MethodInvoker(delegate { this.indicator_pnl.BackColor = lg_color; }));
 				}
+			}
+			catch(Exception)
+			{
+				// the download failed: fed with the juice it has, none
+				this.op_complete = true;
 			}
 			finally
 			{
@@ -373,7 +386,7 @@ namespace DalvaVel
 			if(this.indicator_pnl != null)
 			{
 				r_color = System.Drawing.Color.Green;
-				this.indicator_pnl.BackColor =  r_color;
+				this.indicator_pnl.BeginInvoke(new MethodInvoker(delegate { this.indicator_pnl.BackColor = r_color; }));
 			}
 			// preempt MCPs, if there is a need
 			this.m_r_event.Set();
@@ -514,7 +527,7 @@ namespace DalvaVel
 			
 			String ext_str = "";
 			
-			if(beg > 0)
+			if(beg > 0 && !this.Tag.Equals(""))
 			{
 				try
 				{
@@ -525,7 +538,7 @@ namespace DalvaVel
 					s_indx = this.GetIndex(e_indx, beg_tag, end_tag);
 					
 				
-					if(e_indx != -1 && s_indx != -2)
+					if(e_indx != -1 && s_indx != -1)
 						ext_str = String.Copy(this.juice.Substring(e_indx, 
 										(end_tag.Length + (s_indx - e_indx))));
 				}
@@ -569,12 +582,17 @@ namespace DalvaVel
 		#endregion
 
 		 /// <summary>
-		 /// Both Dispose overloads do no work beyond suppressing finalization.
+		 /// Releases the web client and the deadline timer.
 		 /// </summary>
 		 protected  virtual void Dispose (
 			 bool bRelease
 			 )
 		 {
+			 if(bRelease)
+			 {
+				 this.client.Dispose();
+				 this.timer.Dispose();
+			 }
 		 }
 
 		 public void Dispose ()

@@ -374,6 +374,8 @@ namespace DalvaVel
 
         private void ImplementSkin()
         {
+            if (ILSkin == null)		// the parameterless constructor gives no skin
+                return;
             panel2.BackgroundImage = ILSkin.Images[skin_indx + 3];
             BackgroundImage = ILSkin.Images[skin_indx + 2];
         }

@@ -183,7 +183,7 @@ namespace DalvaVel
 
         private string AbsoluteURL(string url)
         {
-            if (!url.Equals("") && !url.Contains("http://"))
+            if (!url.Equals("") && !url.Contains("http://") && !url.Contains("https://"))
             {
                 if (!url.StartsWith("/"))
                     url = "/" + url;
@@ -200,13 +200,13 @@ namespace DalvaVel
 
             if (pos < outer_html.Length)
             {
-                short index0;
-                short index1;
+                int index0;
+                int index1;
                 do
                 {
-                    index0 = (short)outer_html.IndexOf("\"", pos);
-                    index1 = (short)(index0 + 1);
-                    short index2 = (short)outer_html.IndexOf("\"", index1);
+                    index0 = outer_html.IndexOf("\"", pos);
+                    index1 = index0 + 1;
+                    int index2 = outer_html.IndexOf("\"", index1);
 
                     if ((index0 > 0) && (index2 > 0))
                     {

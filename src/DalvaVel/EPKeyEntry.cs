@@ -185,6 +185,8 @@ namespace DalvaVel
 		//============= Changes to be made for Skin ==================
 		private void ImplementSkin()
 		{
+			if(ILSkin==null)		// the parameterless constructor gives no skin
+				return;
 			this.BackgroundImage=ILSkin.Images[skin_indx];
 		}
 

@@ -245,6 +245,8 @@ namespace DalvaVel
 		//============= Changes to be made for Skin ==================
 		private void ImplementSkin()
 		{
+			if(ILSkin==null)		// the parameterless constructor gives no skin
+				return;
 			PnlInfoBase.BackgroundImage=ILSkin.Images[skin_indx];
 			PnlBtn.BackgroundImage=ILSkin.Images[skin_indx];
 			PnlInfo.BackgroundImage=ILSkin.Images[skin_indx+2];

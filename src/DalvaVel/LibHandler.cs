@@ -444,6 +444,8 @@ namespace DalvaVel
 					nd.WriteHeader(writer);
 					header_written = true;
 					tn = tn.FirstNode;
+					if( tn == null )		// a collection with no headings is its header alone
+						break;
 				}
 				else if( tn.FirstNode != null && tn.NextNode != null )
 				{

@@ -80,6 +80,8 @@ namespace DalvaVel
 			{
 				components.Dispose();
 			}
+			if (mr_event != null)
+				mr_event.Close();
 		}
 		/// <summary> 
 		/// Required method for Designer support - do not modify 
@@ -222,6 +224,7 @@ namespace DalvaVel
 			il4Browsing = imageList;
 
 			BrowserPack brPak = new BrowserPack(new NodeData(), imageList);
+			InitializeIEBrowserEvents(brPak.GetBrowser());
 			InitializeIEBrowserPackEvents(brPak);
 
 			SetNewButton(brPak);
@@ -366,7 +369,7 @@ namespace DalvaVel
 
 		private void InitializePrivateData()
 		{
-			toolTip							= new ToolTip();
+			toolTip							= new ToolTip(components);
 			keep_url_str					= "";
 			size_tip_str					= "";
 			this.browser_pack_List			= new ArrayList();
@@ -1355,7 +1358,7 @@ namespace DalvaVel
                 Label lbl = lbl_br_pos_indktr;
                 if(lbl != null)
                 {
-                    lbl.Hide();
+                    lbl.Dispose();
                     lbl_br_pos_indktr = null;
                 }
 

@@ -111,7 +111,7 @@ namespace DalvaVel
 			menu_list.Add(menu_item = new CustomMenuItem(image_list, 2, 3, "New", ""));
 			menu_list.Add(menu_item = new CustomMenuItem(image_list, 4, 5, "Open", ""));
 			menu_list.Add(menu_item = new CustomMenuItem());
-			menu_list.Add(menu_item = new CustomMenuItem(image_list, 6, 7, "Save", "Ctrl+"));
+			menu_list.Add(menu_item = new CustomMenuItem(image_list, 6, 7, "Save", "Ctrl+S"));
 			menu_list.Add(menu_item = new CustomMenuItem(image_list, 8, 9, "Save As", "Ctrl+A"));
 			menu_list.Add(menu_item = new CustomMenuItem());
 			menu_list.Add(menu_item = new CustomMenuItem(image_list, 10, 11, "Exit", "Ctrl+X"));
@@ -342,7 +342,7 @@ namespace DalvaVel
 				menu_form.Left = x2 - menu_width;
 				menu_form.Top = y2;
 			}
-			else if(sum < max_width && (menu_height + y2) > max_height) {//third quadrant
+			else if(sum < max_width && (menu_height + y2) >= max_height) {//third quadrant
 				menu_form.Left = x;
 				menu_form.Top = y - menu_height;
 			}
@@ -382,7 +382,7 @@ namespace DalvaVel
 				menu_form.Left = x2 - menu_width;
 				menu_form.Top = y2;
 			}
-			else if(sum < max_width && (menu_height + y2) > max_height) {//third quadrant
+			else if(sum < max_width && (menu_height + y2) >= max_height) {//third quadrant
 				menu_form.Left = x;
 				menu_form.Top = y - menu_height;
 			}

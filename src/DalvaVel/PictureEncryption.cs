@@ -553,6 +553,7 @@ namespace DalvaVel
 				j = 0;
 				x = yinc + x;
 				} while ( --odd_cnt > 0);
+			g.Dispose();
 			}
 
 		private void ObtainPictureMeasurements()
@@ -621,6 +622,7 @@ namespace DalvaVel
 			status = true;	
 			try
 				{
+				this.PictureBox.Image = null;
 				if (this.picture_image != null)
 					this.picture_image.Dispose();
 				this.picture_image = Image.FromFile(picture_filename);
@@ -713,7 +715,10 @@ namespace DalvaVel
 					this.picture_redraw = false;
 					}
 				else
+					{
 					this.BtnEncrypt.Enabled = false;
+					this.TBxCode.Enabled = false;
+					}
 					
 				this.BtnReset.Enabled = false;
 				this.BtnAccept.Enabled = false;
@@ -828,6 +833,8 @@ namespace DalvaVel
 
 		private void ImplementSkin()
 			{
+			if (this.ILSkin == null)		// the parameterless constructor gives no skin
+				return;
 			this.PnlPictureBox.BackgroundImage = this.ILSkin.Images[this.skin_indx + 4];
 			this.PnlPictureBtns.BackgroundImage = this.ILSkin.Images[this.skin_indx + 4]; 
 			this.PnlDataLocation.BackgroundImage = this.ILSkin.Images[this.skin_indx + 2];
@@ -1096,14 +1103,25 @@ namespace DalvaVel
 				fw = this.OpenFileWriter(s);
 				if (fw != null)
 					{
-					this.WriteHeader(fw);
-					this.WriteRoot(fw);
-					this.WriteBase(fw);
+					try
+						{
+						this.WriteHeader(fw);
+						this.WriteRoot(fw);
+						this.WriteBase(fw);
 
-					this.WritePictureData();
+						this.WritePictureData();
 
-					this.WriteNodes(fw);
-					fw.Close();
+						this.WriteNodes(fw);
+						}
+					catch (System.Exception ex)
+						{
+						MessageBox.Show(ex.Message, "Picture Encryption", MessageBoxButtons.OK, MessageBoxIcon.Error);
+						return;
+						}
+					finally
+						{
+						fw.Close();
+						}
 
 					this.BtnSave.Enabled = false;
 					this.BtnCreate.Enabled = false;
@@ -1369,6 +1387,7 @@ namespace DalvaVel
 
 			this.SetRectangle(tnd);
 			graph.DrawRectangle(this.hlt_pen, this.hlt_rect);
+			graph.Dispose();
 			}
 
 		private void TreeView_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)

@@ -864,6 +864,8 @@ namespace DalvaVel
 		/// </summary>
 		private void ImplementSkin()
 		{ 
+			if(ILSkin == null)		// the parameterless constructor gives no skin
+				return;
 			BackgroundImage = ILSkin.Images[skin_indx];
 			TCWorkArea.BackgroundImageLayout = ImageLayout.Stretch;
 			TCWorkArea.BackgroundImage = ILSkin.Images[skin_indx + 1];
@@ -1504,6 +1506,8 @@ namespace DalvaVel
 				if(srcRect.Right == dstRect.Left && srcRect.Bottom < dstRect.Top) { gr.DrawLine(pn, srcBR, dstTL); }
 
 			}
+			pn.Dispose();
+			gr.Dispose();
 		}
 
 		/// <summary>
@@ -1551,9 +1555,9 @@ namespace DalvaVel
 				Point allspt = PDesignArea.AutoScrollPosition;
 				Point pntPntl = PDesignArea.AutoScrollPosition; 
 				// AutoScrollPosition is zero or negative, so subtracting it gives content
-				// coordinates. For example, client 30,40 scrolled down 100 gives 30,140; this
-				// pointer position, not pnl.Location, becomes the stored destination.
-				Point fcdpn = new Point(pntPnl.X - pntPntl.X, pntPnl.Y - allspt.Y); 
+				// coordinates. For example, a panel at client 30,40 scrolled down 100 gives 30,140;
+				// the panel's place, not the pointer's, becomes the stored destination.
+				Point fcdpn = new Point(pnl.Left - pntPntl.X, pnl.Top - allspt.Y); 
 
 				if(pntPnl.X >= 0 && pntPnl.Y >= 0)
 				{

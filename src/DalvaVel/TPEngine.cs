@@ -77,12 +77,16 @@ public class TPEngine : IDisposable{
 		return true;
 	     }//ValidateVSSTag ends
 
-	  //returns the numeric part of a pixel value such as "10px"
+	  //returns the numeric part of a pixel value such as "10px" or "10"; none gives 0
 
 	  private int GetValue (string str)
 	    {
 		int i =  0;
+		if (str == null || str.Trim ().Equals (""))
+		   return 0;
 		i = str.IndexOf ("px");
+		if (i == -1)
+		   i = str.Length;
 		return Convert.ToInt32 (str.Substring (0, i));
 	     }
 
@@ -326,6 +330,8 @@ public class TPEngine : IDisposable{
 				MREvent.WaitOne ();
 				MREvent.Reset();
 				CollectHoney (br, busy_bees);
+				if (AreBusyBeesFed (busy_bees))	// the rest were fed before the reset: no signal is left for them
+					MREvent.Set ();
 
 			  } while (busy_bees.Count > 0);
 		  }
@@ -534,7 +540,7 @@ public class TPEngine : IDisposable{
 
 
 
-		     if (("".Equals (val)) || (val.Trim().Contains ("http://")))
+		     if (("".Equals (val)) || (val.Trim().Contains ("http://")) || (val.Trim().Contains ("https://")))
 		        {
 			    return doc_str;
 		         }
@@ -649,7 +655,7 @@ public class TPEngine : IDisposable{
 			else
 			   {
 				if (tale_1 < px)
-			  	        quote_2 = tale_1 + 1;
+			  	        quote_2 = tale_1;
 			        else
 			  	   	quote_2 = px +1;
 			    }
@@ -720,6 +726,8 @@ public class TPEngine : IDisposable{
 
     protected virtual void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
+	if (disposing)
+	   MREvent.Close ();
     }
 
     // Follow the Dispose pattern - public nonvirtual. 

@@ -22,7 +22,8 @@ namespace DalvaVel
 		private TV_INDICATION		tv_indications;
 		private bool				tv_data_changed;
 		private TreeNode			tv_copy_node,
-									tv_del_node;
+									tv_del_node,
+									tv_paste_node;
 		private short				tv_del_indx;
 		private TreeNode			tv_parent_node;
 		private BrowsingManager		tv_browsing_manager;
@@ -532,7 +533,7 @@ namespace DalvaVel
 					tv_tabpage_lst.Remove(tp);
 					// if closing is the space shelf don't close the tabs
 					// since they are already closed the selected tabpage will automatically change
-					tv.Nodes.Remove(((TreeNode)lv_itm.Tag).FirstNode);
+					tv.Nodes.Clear();		// the view's clones; the shelf's collection keeps its nodes
 				}
 			}
 
@@ -861,6 +862,7 @@ namespace DalvaVel
 			if(tv_copy_node != null)
 			{
 				tnd = PrepareForPaste();
+				tv_paste_node = tnd;
 				if(!((NodeData)tv_selected_node.Tag).GetLocationUrl().Equals(""))
 				{
 					int indx = tv_selected_node.Index + 1;
@@ -918,15 +920,19 @@ namespace DalvaVel
 
 		public void UndoRequested()
 		{
+			Color defClr = tv_clr_preferences.GetStudySpaceBGColour();
+			if(tv_copy_node != null)
+				tv_copy_node.BackColor = defClr;
+
 			switch(tv_indications)
 			{
 				case TV_INDICATION.DELETE:
-					tv_parent_node.Nodes.Insert(tv_del_indx, tv_del_node);
+					(tv_parent_node == null ? selected_tv.Nodes : tv_parent_node.Nodes).Insert(tv_del_indx, tv_del_node);	// a top heading has no parent
 					tv_del_node = null;
 					break;
 				
 				case TV_INDICATION.PASTE:
-					tv_copy_node.Remove();
+					tv_paste_node.Remove();
 					tv_copy_node = null;
 					break;
 
@@ -938,9 +944,6 @@ namespace DalvaVel
 			tv_indications	= TV_INDICATION.DEFAULT;
 
 			this.UpdateCollection();
-			Color defClr = tv_clr_preferences.GetStudySpaceBGColour();
-			if(tv_copy_node != null)
-				tv_copy_node.BackColor = defClr;
 		}
 
 		// removes all tabpages containing the treeviews
@@ -1102,7 +1105,7 @@ namespace DalvaVel
 
 		private void NewSiteDragEnter(object sender, System.Windows.Forms.DragEventArgs e)
 		{
-			e.Effect = DragDropEffects.Copy;
+			e.Effect = e.Data.GetDataPresent(typeof(NodeData)) ? DragDropEffects.Copy : DragDropEffects.None;
 		}
 
 		public bool IsCollectionProtected()

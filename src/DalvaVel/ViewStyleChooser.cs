@@ -774,6 +774,8 @@ namespace DalvaVel
 		// Skin
 		private void ImplementSkin()
 		{
+			if(ILSkin == null)		// the parameterless constructor gives no skin
+				return;
 			this.BackgroundImage = ILSkin.Images[skin_indx];
 			this.PBrowserBase.BackgroundImage = ILSkin.Images[skin_indx + 1];
 			this.tabControlTNProperties.BackgroundImageLayout = ImageLayout.Stretch;

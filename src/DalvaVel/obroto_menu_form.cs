@@ -42,11 +42,11 @@ namespace DalvaVel
 		{
 			try
 			{
-				ImgLst = imglist;
 				//
 				// Required for Windows Form Designer support
 				//
 				InitializeComponent();
+				ImgLst = imglist;
                 this.SetStyle( ControlStyles.UserPaint | 
 							   ControlStyles.AllPaintingInWmPaint | 
 							   ControlStyles.DoubleBuffer,

@@ -11,7 +11,8 @@ namespace DalvaVel.Tests
 {
 	public class BrowsingTests
 	{
-		// a collection of two headings, A with three sites in boxes of 200 by 150, and B with two
+		// a collection of three headings, A with three sites in boxes of 200 by 150, B with two,
+		// and C with ten, one more than the multiple view holds
 		private static MainWindow StartWithHeadings(out TreeView tv)
 		{
 			TreeNode a = UI.Heading("A", UI.Node(UI.Site("a1", "http://a1.example/")),
@@ -20,7 +21,10 @@ namespace DalvaVel.Tests
 			layout.SetWidth(200);
 			layout.SetHeight(150);
 			TreeNode b = UI.Heading("B", UI.Node(UI.Site("b1", "http://b1.example/")), UI.Node(UI.Site("b2", "http://b2.example/")));
-			UI.WriteLibrary("sites.ks", UI.Node(new NodeData(), a, b));
+			TreeNode c = UI.Heading("C");
+			for (int i = 0; i < 10; i++)
+				c.Nodes.Add(UI.Node(UI.Site("c" + i, "http://c" + i + ".example/")));
+			UI.WriteLibrary("sites.ks", UI.Node(new NodeData(), a, b, c));
 
 			MainWindow wnd = new MainWindow();
 			wnd.Show();
@@ -94,6 +98,13 @@ namespace DalvaVel.Tests
 						close = (Button)c;
 				UI.Raise(close, "OnClick");
 				Assert.Equal("http://b2.example/@410,5", Shown(multiple));
+
+				// C's ten sites: the view holds the first nine
+				tv.SelectedNode = tv.Nodes[2];
+				wnd.RunMenuItem("Go");
+				string[] shown = Shown(multiple).Split(' ');
+				Assert.Equal(9, shown.Length);
+				Assert.StartsWith("http://c8.example/@", shown[8]);
 				wnd.Close();
 			}
 		}
@@ -117,6 +128,10 @@ namespace DalvaVel.Tests
 				LinearBrowser lbr = (LinearBrowser)Assert.Single(single.Controls);
 				Assert.NotNull(lbr.GetBrowserPack(1));
 				Assert.Throws<ArgumentOutOfRangeException>(delegate { lbr.GetBrowserPack(2); });
+				// a pack's go-new button opens one more pack
+				UI.Raise(lbr.GetBrowserPack(0).GetGoNewButton(), "OnClick");
+				Assert.NotNull(lbr.GetBrowserPack(2));
+				Assert.Throws<ArgumentOutOfRangeException>(delegate { lbr.GetBrowserPack(3); });
 
 				wnd.RunMenuItem("History");
 				TabControl places = UI.Find<TabControl>(wnd, "StudyPlaces");
@@ -159,6 +174,68 @@ namespace DalvaVel.Tests
 			}
 			finally
 			{
+				listener.Stop();
+			}
+		}
+
+		[Fact]
+		public void ABeeWhosePageFailsOrIsLateIsFedWithNothing()
+		{
+			HttpListener listener = new HttpListener();
+			int port = 19000 + new Random().Next(1000);
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			listener.Start();
+			ThreadPool.QueueUserWorkItem(delegate
+			{
+				try
+				{
+					for (;;)
+					{
+						HttpListenerContext ctx = listener.GetContext();
+						if (ctx.Request.Url.AbsolutePath == "/missing.htm")
+						{
+							ctx.Response.StatusCode = 404;
+							ctx.Response.Close();
+						}	// the late page is never answered
+					}
+				}
+				catch (Exception)
+				{
+				}
+			});
+			// as .NET checks under a debugger: a control is touched only on its own thread
+			bool check = Control.CheckForIllegalCrossThreadCalls;
+			Control.CheckForIllegalCrossThreadCalls = true;
+			Form form = new Form();
+			try
+			{
+				Panel indicator = new Panel();
+				form.Controls.Add(indicator);
+				form.Show();
+				foreach (string page in new string[] { "missing.htm", "late.htm" })
+				{
+					CutPieceInfo cpi = new CutPieceInfo();
+					cpi.SetDocUrl("http://127.0.0.1:" + port + "/" + page);
+					cpi.SetElementID("news");
+					BB bee = new BB(cpi, new ManualResetEvent(false), indicator, null);
+					indicator.BackColor = Color.White;
+					ThreadPool.QueueUserWorkItem(delegate { bee.IsFeelingHungry(); });
+					// a failed page feeds the bee at once; a late one at its deadline of 5 s
+					for (int i = 0; i < 80 && !(bee.IsFed() && indicator.BackColor != Color.Orange); i++)
+					{
+						Thread.Sleep(100);
+						Application.DoEvents();
+					}
+					Assert.True(bee.IsFed(), page);
+					Assert.Equal("", bee.UnloadHoney());
+					if (page == "late.htm")
+						Assert.Equal(Color.LightGreen, indicator.BackColor);
+				}
+			}
+			finally
+			{
+				Control.CheckForIllegalCrossThreadCalls = check;
+				form.Close();
 				listener.Stop();
 			}
 		}

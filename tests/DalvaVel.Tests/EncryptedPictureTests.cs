@@ -21,20 +21,47 @@ namespace DalvaVel.Tests
 					for (int y = 0; y < 48; y++)
 						picture.SetPixel(x, y, Color.FromArgb(255, x * 4, y * 5, (x * y) % 256));
 				picture.Save("photo.png", ImageFormat.Png);
+				new Bitmap(10, 10).Save("small.png", ImageFormat.Png);
 				string key = ORDER.Substring(11) + "87" + ORDER.Substring(2, 9);
 
 				// Tools > Picture Encryption: open the picture, key it in, accept and save
 				PictureEncryption pe = new PictureEncryption(UI.Skin());
 				pe.SetSkin(0);
 				pe.Show();
-				UI.WithModal(delegate (Form f) { UI.AnswerFileDialog(f, Path.Combine(tmp.Path, "photo.png")); },
-					delegate { UI.Raise(UI.Find<Button>(pe, "BtnOpen"), "OnClick"); });
+				Button open = UI.Find<Button>(pe, "BtnOpen");
 				TextBox code = UI.Find<TextBox>(pe, "TBxCode");
+				PictureBox box = UI.Find<PictureBox>(pe, "PictureBox");
+				foreach (string name in new string[] { "photo.png", "small.png", "photo.png" })
+				{
+					UI.WithModal(delegate (Form f) { UI.AnswerFileDialog(f, Path.Combine(tmp.Path, name)); },
+						delegate { UI.Raise(open, "OnClick"); });
+					// a picture too small to cut takes no key, and the box still paints
+					Assert.Equal(name == "photo.png", code.Enabled);
+					box.DrawToBitmap(new Bitmap(box.Width, box.Height), new Rectangle(0, 0, box.Width, box.Height));
+				}
 				code.Text = key;
 				UI.Raise(code, "OnKeyPress", new KeyPressEventArgs('\r'));
 				UI.Raise(UI.Find<Button>(pe, "BtnAccept"), "OnClick");
+
+				// a placement named as a file holds no pieces: the save says so, and can be made again
+				Button save = UI.Find<Button>(pe, "BtnSave");
+				UI.Find<TextBox>(pe, "TBxLocation").Text = "photo.png";
+				UI.Raise(UI.Find<Button>(pe, "BtnCreate"), "OnClick");
+				string error = null;
+				UI.WithModal(delegate (Form f)
+				{
+					if (UI.ButtonOf(f, "Save") == null)
+						error = f.Text;
+					UI.AnswerFileDialog(f, Path.Combine(tmp.Path, "failed.ks"));
+				}, delegate { UI.Raise(save, "OnClick"); });
+				Assert.Equal("Picture Encryption", error);
+				Assert.True(save.Enabled);
+				Assert.NotEqual(0, new FileInfo("failed.ks").Length);		// closed, so written out
+
+				UI.Find<TextBox>(pe, "TBxLocation").Text = "sample";
+				UI.Raise(UI.Find<Button>(pe, "BtnCreate"), "OnClick");
 				UI.WithModal(delegate (Form f) { UI.AnswerFileDialog(f, Path.Combine(tmp.Path, "apicture.ks")); },
-					delegate { UI.Raise(UI.Find<Button>(pe, "BtnSave"), "OnClick"); });
+					delegate { UI.Raise(save, "OnClick"); });
 				pe.Close();
 				Assert.Equal(36, Directory.GetFiles("sample", "apicture_*.png").Length);
 				Assert.Contains("Key Word \t:\t" + key, File.ReadAllText("apicture.txt"));

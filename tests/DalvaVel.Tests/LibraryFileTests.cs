@@ -54,6 +54,15 @@ namespace DalvaVel.Tests
 				Assert.Equal(Describe(head), Describe(lib.ConvertIntoTree((ArrayList)items[0])));
 				Assert.Equal(8, ((NodeData)((ArrayList)items[0])[0]).GetCount());
 
+				// a collection whose headings are all gone is its header alone
+				writer = lib.OpenFileWriter("empty.ks");
+				lib.WriteLibItem(writer, UI.Node(new NodeData()), false);
+				writer.Close();
+				reader = lib.GetFileReader("empty.ks");
+				items = lib.LoadDataFailSafe(reader);
+				reader.Close();
+				Assert.Empty(lib.ConvertIntoTree((ArrayList)Assert.Single(items)).Nodes);
+
 				lib.DisplayInLibView(head);
 				Assert.Equal("Untitled", lv.Items[0].Text);
 				Assert.True(lib.StartUpKSFileBackup());

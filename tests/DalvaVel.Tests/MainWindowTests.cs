@@ -85,7 +85,14 @@ namespace DalvaVel.Tests
 				MainWindow wnd = Start();
 				TreeView tv = UI.OpenStudyPlace(wnd, 0);
 				tv.SelectedNode = tv.Nodes[0];
+				// text dragged from another program is refused as it enters; a site is taken
+				DragEventArgs text = new DragEventArgs(new DataObject("some text"), 0, 5, 5, DragDropEffects.All, DragDropEffects.Copy);
+				UI.Raise(tv, "OnDragEnter", text);
+				Assert.Equal(DragDropEffects.None, text.Effect);
 				DataObject data = new DataObject(UI.Site("Dropped", "http://dropped.example/"));
+				DragEventArgs entering = new DragEventArgs(data, 0, 5, 5, DragDropEffects.All, DragDropEffects.None);
+				UI.Raise(tv, "OnDragEnter", entering);
+				Assert.Equal(DragDropEffects.Copy, entering.Effect);
 				UI.Raise(tv, "OnDragDrop", new DragEventArgs(data, 0, 5, 5, DragDropEffects.All, DragDropEffects.Copy));
 				Assert.Equal("Dropped", tv.Nodes[0].Nodes[0].Text);
 
@@ -258,6 +265,33 @@ namespace DalvaVel.Tests
 				Assert.Equal("news", ((CutPieceInfo)Assert.Single(nd.GetTailoredData())).GetElementID());
 				Assert.Equal("obroto_default.css", nd.GetStyleSheetName());
 				wnd.Close();
+			}
+		}
+
+		[Fact]
+		public void TheWebTailorKeepsWhereAPieceIsDragged()
+		{
+			using (new TempFolder())
+			{
+				NodeData nd = UI.Site("Tailored", "Multiple URLs");
+				CutPieceInfo cpi = new CutPieceInfo();
+				cpi.SetDstnLocation(new System.Drawing.Point(20, 30));
+				cpi.SetSize(80, 100);
+				nd.GetTailoredData().Add(cpi);
+				PoshaakMahal tailor = new PoshaakMahal(UI.Skin());
+				tailor.InitializeCutPieces(nd);
+				tailor.Show();
+				Application.DoEvents();
+				Panel piece = (Panel)Assert.Single(UI.Find<Panel>(tailor, "PDesignArea").Controls);
+				Button grip = (Button)piece.Controls[0];
+
+				// gripped at 5,5, moved by 4,-2, let go where the grip now is
+				UI.Raise(grip, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+				UI.Raise(grip, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 9, 3, 0));
+				UI.Raise(grip, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+				Assert.Equal(new System.Drawing.Point(24, 28), piece.Location);
+				Assert.Equal(piece.Location, cpi.GetDstnLocation());
+				tailor.Close();
 			}
 		}
 	}
