@@ -238,12 +238,18 @@ namespace DalvaVel
 		}
 
 		/// <summary>
-		/// Maps each browsing event to an indicator colour; without a panel it does nothing.
+		/// Maps each browsing event to an indicator colour; without a panel it does nothing. A bee
+		/// runs on thread-pool threads, so the colour is set on the panel's own thread.
 		/// </summary>
 		private void VisualIndication(DalvaVel.BROWSING_EVENT br_evnt)
 		{
 			if(this.indicator_pnl != null)
 			{
+				if(this.indicator_pnl.InvokeRequired)
+				{
+					this.indicator_pnl.BeginInvoke(new MethodInvoker(delegate { this.VisualIndication(br_evnt); }));
+					return;
+				}
 				switch(br_evnt)
 				{
 					case BROWSING_EVENT.BE_START: 
@@ -278,15 +284,10 @@ namespace DalvaVel
 		// notify read whatever is present in the stream
 		private void StartSucking()
 		{
-			System.Drawing.Color o_color;
 			System.Uri baseAddress = new System.Uri(this.cpi.GetDocUrl());
 			
 			// Set up the interface
-			if(this.indicator_pnl != null)
-			{
-				o_color = System.Drawing.Color.Orange;
-				this.indicator_pnl.BeginInvoke(new MethodInvoker(delegate { this.indicator_pnl.BackColor = o_color; }));
-			}
+			this.VisualIndication(BROWSING_EVENT.BE_START);
 			// Start Stop watch
 			this.cpi.StopWatch(true);
 			
@@ -315,15 +316,12 @@ namespace DalvaVel
 		}
 
 		/// <summary>
-		/// Runs on a thread-pool thread, since no SynchronizingObject is set, so the panel is
-		/// coloured through BeginInvoke. A download that has already completed is left as it is. The
-		/// download is not cancelled; if it still completes, DownloadStringCompleted overwrites the
-		/// empty juice and sets the event again.
+		/// Runs on a thread-pool thread, since no SynchronizingObject is set. A download that has
+		/// already completed is left as it is. The download is not cancelled; if it still completes,
+		/// DownloadStringCompleted overwrites the empty juice and sets the event again.
 		/// </summary>
 		public void Timer_Elapsed(object sender, ElapsedEventArgs e)
 		{
-			System.Drawing.Color lg_color;
-			
 			lock(this)
 			{
 				if(this.op_complete)
@@ -335,11 +333,7 @@ namespace DalvaVel
 			}
 			
 			// Start finalize User Interactivity
-			if(this.indicator_pnl != null)
-			{
-				lg_color = System.Drawing.Color.LightGreen;
-				this.indicator_pnl.BeginInvoke(new MethodInvoker(delegate { this.indicator_pnl.BackColor = lg_color; }));
-			}
+			this.VisualIndication(BROWSING_EVENT.BE_COMPLETE);
 			// preempt MCPs, if there is a need
 			this.m_r_event.Set();
 		}
@@ -347,8 +341,6 @@ namespace DalvaVel
 		// event handler callback
 		private void DownloadStringCompleted(object sender, System.Net.DownloadStringCompletedEventArgs e)
 		{
-			System.Drawing.Color lg_color;
-			
 			// e.Result throws when the download failed; the bee is then fed with no juice, and the
 			// finally block still sets the event.
 			try
@@ -361,11 +353,7 @@ namespace DalvaVel
 					this.op_complete = true;
 				}
 				// Start finalize User Interactivity
-				if(this.indicator_pnl != null)
-				{
-					lg_color = System.Drawing.Color.LightGreen;
-					this.indicator_pnl.BeginInvoke(new MethodInvoker(delegate { this.indicator_pnl.BackColor = lg_color; }));
-				}
+				this.VisualIndication(BROWSING_EVENT.BE_COMPLETE);
 			}
 			catch(Exception)
 			{
@@ -381,13 +369,7 @@ namespace DalvaVel
 
 		private void DownloadProgressChanged(object sender, System.Net.DownloadProgressChangedEventArgs e)
 		{
-			System.Drawing.Color r_color;
-			
-			if(this.indicator_pnl != null)
-			{
-				r_color = System.Drawing.Color.Green;
-				this.indicator_pnl.BeginInvoke(new MethodInvoker(delegate { this.indicator_pnl.BackColor = r_color; }));
-			}
+			this.VisualIndication(BROWSING_EVENT.BE_PROGRESS);
 			// preempt MCPs, if there is a need
 			this.m_r_event.Set();
 		}
