@@ -141,14 +141,14 @@ public class DisplayHandler : IDisposable
 		private void DisplayPanelAt(BrowserPack bpk, System.Int16 hp, System.Int16 vp)
 		{
 			DalvaVel.NodeData header_node;
-			System.Windows.Forms.Panel rapper_pnl, ctrl_pnl;
+			System.Windows.Forms.Panel wrapper_pnl, ctrl_pnl;
 
-			rapper_pnl = bpk.GetRapperPanel();
+			wrapper_pnl = bpk.GetWrapperPanel();
 			System.Drawing.Point pt = new System.Drawing.Point(hp, vp);
 
-			rapper_pnl.Height = height; rapper_pnl.Width = width; rapper_pnl.Location = pt;
-			this.multipleBrowserPanel.Controls.Add(rapper_pnl);
-			rapper_pnl.Show();
+			wrapper_pnl.Height = height; wrapper_pnl.Width = width; wrapper_pnl.Location = pt;
+			this.multipleBrowserPanel.Controls.Add(wrapper_pnl);
+			wrapper_pnl.Show();
 				header_node = bpk.GetGroupHeader();
 				this.vw_character = header_node.GetViewCharacter();
 				switch(this.vw_character)
@@ -210,7 +210,7 @@ public class DisplayHandler : IDisposable
 			for(ctr = count; ctr < this.maxCtr; ctr++)
 			{
 				temp_bpc = ((BrowserPack) display_list[ctr]);
-				temp_bpc.GetRapperPanel().Hide();
+				temp_bpc.GetWrapperPanel().Hide();
 			}
 		}
 
@@ -235,7 +235,7 @@ public class DisplayHandler : IDisposable
 			{
 				max = this.maxBrowsers; 
 				for(System.Int32 i = max; i < this.displayList.Count; i++)
-					((BrowserPack) this.displayList[i]).GetRapperPanel().Hide();
+					((BrowserPack) this.displayList[i]).GetWrapperPanel().Hide();
 				System.Int32 diff = this.displayList.Count - max;
 				this.displayList.RemoveRange(max, diff);
 			}

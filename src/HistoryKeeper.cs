@@ -91,7 +91,7 @@ using DalvaVel;
 			this.UpdateNavigationButtons();
 			return (ArrayList)this.browsingList[browsing_pointer];
 		}
-		public string GetTooTip(DIRECTION dirn)
+		public string GetToolTip(DIRECTION dirn)
 		{
 			short i,j;
 			string tt_str="";

@@ -10,7 +10,7 @@ namespace DalvaVel {
 
         private WebBrowser webBrowser;
         private Panel cntrlPanel;
-        private Panel rapperPanel;
+        private Panel wrapperPanel;
         private ComboBox urlCombo;
         private Button btnSeeThrough;
         private Button btnGo;
@@ -71,7 +71,7 @@ namespace DalvaVel {
             btnNew = NewButton(img_lst, 6, 0, "New browser");
             btnNewHome = NewButton(img_lst, 7, 0, "First browser");
 
-            SetRapperPanel();
+            SetWrapperPanel();
         }
 
         private Button NewButton(ImageList img_lst, int img_indx, int left, string tip) {
@@ -86,8 +86,8 @@ namespace DalvaVel {
             return btn;
         }
 
-        public Button getnewButton() { return this.btnNew; }
-        public Button getnewHomeButton() { return this.btnNewHome; }
+        public Button GetNewButton() { return this.btnNew; }
+        public Button GetNewHomeButton() { return this.btnNewHome; }
 
         public void SetFeedback(SIGNAL signal) { browsingFeedback.SetSignal(signal); }
 
@@ -97,7 +97,7 @@ namespace DalvaVel {
             browsingFeedback.SetToolTipText(level.ToString());
         }
 
-        private void dv() {
+        private void DisposeControls() {
 
             if (webBrowser != null) { webBrowser.Dispose(); }
             if (urlCombo != null) { urlCombo.Dispose(); }
@@ -111,31 +111,31 @@ namespace DalvaVel {
             if (btnBackward != null) { btnBackward.Dispose(); }
             if (browsingFeedback != null) { browsingFeedback.Dispose(); }
             if (cntrlPanel != null) { cntrlPanel.Dispose(); }
-            if (rapperPanel != null) { rapperPanel.Dispose(); }
+            if (wrapperPanel != null) { wrapperPanel.Dispose(); }
         }
 
-        public void SetRapperPanel() {
+        public void SetWrapperPanel() {
 
-            var rapperPanel = new Panel();
-            rapperPanel.BorderStyle = System.Windows.Forms.BorderStyle.None;
-            rapperPanel.AutoScroll = true;
-            rapperPanel.Name = "RapperPanel";
-            rapperPanel.BackColor = Color.GreenYellow;
-            rapperPanel.Size = new System.Drawing.Size(528, 480);
+            var wrapperPanel = new Panel();
+            wrapperPanel.BorderStyle = System.Windows.Forms.BorderStyle.None;
+            wrapperPanel.AutoScroll = true;
+            wrapperPanel.Name = "WrapperPanel";
+            wrapperPanel.BackColor = Color.GreenYellow;
+            wrapperPanel.Size = new System.Drawing.Size(528, 480);
 
             var brPanel = new Panel();
             brPanel.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             brPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             brPanel.Controls.Add(webBrowser);
 
-            rapperPanel.Controls.Add(brPanel);
-            rapperPanel.Controls.Add(cntrlPanel);
+            wrapperPanel.Controls.Add(brPanel);
+            wrapperPanel.Controls.Add(cntrlPanel);
 
-            this.rapperPanel = rapperPanel;
+            this.wrapperPanel = wrapperPanel;
             this.browser_position = 0;
         }
 
-        public Panel GetRapperPanel() { return this.rapperPanel; }
+        public Panel GetWrapperPanel() { return this.wrapperPanel; }
         public WebBrowser GetBrowser() { return this.webBrowser; }
         public void SetBrowser(WebBrowser browser) { this.webBrowser = browser; }
         public void SetBrowsingFeedback(BrowsingFeedback brfd_bk) {
@@ -191,7 +191,7 @@ namespace DalvaVel {
 
         protected virtual void Dispose(bool disposing) {
 
-            if (disposing) { dv(); }
+            if (disposing) { DisposeControls(); }
         }
 
         public void Dispose() {

@@ -190,15 +190,15 @@ namespace DalvaVel
 			multiple_packs = list;
 			IEnumerator en = list.GetEnumerator();
 			while(en.MoveNext())
-				((BrowserPack)en.Current).GetRapperPanel().Show();
+				((BrowserPack)en.Current).GetWrapperPanel().Show();
 			display_handler.BringToFront(VIEWTYPE.VW_MULTIPLE);
 		}
 
 		private void ShowSingle(BrowserPack bpk)
 		{
 			single_panel.Controls.Clear();
-			bpk.GetRapperPanel().Dock = DockStyle.Fill;
-			single_panel.Controls.Add(bpk.GetRapperPanel());
+			bpk.GetWrapperPanel().Dock = DockStyle.Fill;
+			single_panel.Controls.Add(bpk.GetWrapperPanel());
 			display_handler.BringToFront(VIEWTYPE.VW_SINGLE);
 		}
 
@@ -232,12 +232,12 @@ namespace DalvaVel
 		private BrowserPack GetBrowserPack(Control cntrl)
 		{
 			// a pack's control lies in its control panel, whose parent holds the browser panel
-			Panel rapper = (Panel)cntrl.Parent.Parent;
+			Panel wrapper = (Panel)cntrl.Parent.Parent;
 			IEnumerator en = browser_packs.Values.GetEnumerator();
 			while(en.MoveNext())
 			{
 				BrowserPack bpk = (BrowserPack)en.Current;
-				if(bpk.GetRapperPanel() == rapper)
+				if(bpk.GetWrapperPanel() == wrapper)
 					return bpk;
 			}
 			return null;
@@ -340,7 +340,7 @@ namespace DalvaVel
 		{
 			BrowserPack bpk = GetBrowserPack((Control)sender);
 			browsing_regulator.BrowserNotAvailable(bpk.GetBrowser());
-			bpk.GetRapperPanel().Hide();
+			bpk.GetWrapperPanel().Hide();
 		}
 	}
 }

@@ -380,11 +380,11 @@ namespace DalvaVel
 
 				//Unselect sub menu invoking label
 				//Either border simple menu item or the expadable marked label
-				Label label2ChngBrdr = leftMnuObj.GetInovokedByLabel();
+				Label label2ChngBrdr = leftMnuObj.GetInvokedByLabel();
 				if(label2ChngBrdr != null)
 				{
 					label2ChngBrdr.BorderStyle = BorderStyle.None;
-					leftMnuObj.SetInovokedByLabel(null);
+					leftMnuObj.SetInvokedByLabel(null);
 				}
 			}
 		}
@@ -524,12 +524,12 @@ namespace DalvaVel
 
 				//Unselect sub menu invoking label
 				//Either border simple menu item or the expadable marked label
-				Label label2ChngBrdr = leftMnuObj.GetInovokedByLabel();
+				Label label2ChngBrdr = leftMnuObj.GetInvokedByLabel();
 				if(label2ChngBrdr != null)
 				{
 
 					label2ChngBrdr.BorderStyle = BorderStyle.None;
-					leftMnuObj.SetInovokedByLabel(null);
+					leftMnuObj.SetInvokedByLabel(null);
 				}
 			}
 		}

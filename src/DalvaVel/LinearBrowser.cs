@@ -232,7 +232,7 @@ namespace DalvaVel
 
 			InsertBrowser(brPak, 0);
 		}
-		private void hideclosebutton(BrowserPack new_bpk)
+		private void HideCloseButton(BrowserPack new_bpk)
 		{
 			close_buttonB = false;
 			new_bpk.GetCloseButton().Height = 0;
@@ -245,14 +245,14 @@ namespace DalvaVel
 
 			BrowserPack new_bpk = GetNewBrowserPack("");
 			if(!closebtn)
-				hideclosebutton(new_bpk);
+				HideCloseButton(new_bpk);
 			SetNewButton(new_bpk);
 			SetNewHomeButton(new_bpk);
 
 			InsertBrowser(new_bpk, 0);
 		}
 
-		private void hidecontrolpanel(BrowserPack new_bpk)
+		private void HideControlPanel(BrowserPack new_bpk)
 		{
 			control_buttonsB = false;
 			new_bpk.GetBrowserControlPanel().Height = 0;
@@ -266,7 +266,7 @@ namespace DalvaVel
 
 			BrowserPack new_bpk = GetNewBrowserPack("");
 			if(!CntrlP)
-                hidecontrolpanel(new_bpk);
+                HideControlPanel(new_bpk);
 
 			InsertBrowser(new_bpk, 0);
 			SetNewButton(new_bpk);
@@ -285,7 +285,7 @@ namespace DalvaVel
 			br.Navigate(address);
 
 			if(!CntrlP)
-                hidecontrolpanel(new_bpk);
+                HideControlPanel(new_bpk);
 
 			SetNewButton(new_bpk);
 			SetNewHomeButton(new_bpk);
@@ -327,7 +327,7 @@ namespace DalvaVel
 
 				if(!PProgressBase && !CntrlP)
 				{
-                    hidecontrolpanel(new_bpk) ;
+                    HideControlPanel(new_bpk) ;
 					this.PProgressBase.Height = 0;
 				}
 
@@ -339,7 +339,7 @@ namespace DalvaVel
 
 		private void SetNewButton(BrowserPack bpkr)
 		{
-			Button new_btn = bpkr.getnewButton();
+			Button new_btn = bpkr.GetNewButton();
 
 			Point pt;
 			Size size;
@@ -354,7 +354,7 @@ namespace DalvaVel
 		}
 		private void SetNewHomeButton(BrowserPack bpkr)
 		{
-			Button new_btn = bpkr.getnewHomeButton();			
+			Button new_btn = bpkr.GetNewHomeButton();			
 			Point pt;
 			Size size;
 			int width;
@@ -430,7 +430,7 @@ namespace DalvaVel
 			{
 				bpak = (BrowserPack) browser_pack_List[i];
 
-				pnl = bpak.GetRapperPanel();
+				pnl = bpak.GetWrapperPanel();
 				pnl.Left = pnts_gap * i + scrl_width;
 				pnl.Width = width;
 				pnl.Height = b_height;
@@ -444,7 +444,7 @@ namespace DalvaVel
             PlaceBrowserMarker((short) pnt.X);
 		}            
 
-		public void InsertInEechAddressBox(String str)
+		public void InsertInEachAddressBox(String str)
 		{
 			String goto_str = String.Copy(str);
 
@@ -483,7 +483,7 @@ namespace DalvaVel
 					||  bpack.GetReloadButton().Equals(button)
 					||  bpack.GetForwardButton().Equals(button)
 					||  bpack.GetBackwardButton().Equals(button)
-					||  bpack.getnewButton().Equals(button))
+					||  bpack.GetNewButton().Equals(button))
 				{
 					ret = bpack;
 					break;
@@ -567,11 +567,11 @@ namespace DalvaVel
 
 		private void InitializeIEBrowserPackEvents(BrowserPack bpk)
 		{
-			bpk.getnewHomeButton().MouseHover    +=new EventHandler(btnNewHome_MouseHover);
-			bpk.getnewButton().MouseHover    +=new EventHandler(btnNew_MouseHover);
+			bpk.GetNewHomeButton().MouseHover    +=new EventHandler(btnNewHome_MouseHover);
+			bpk.GetNewButton().MouseHover    +=new EventHandler(btnNew_MouseHover);
 
-			bpk.getnewHomeButton().Click	+=new EventHandler(btnNewHome_Click);
-			bpk.getnewButton().Click			+=new EventHandler(BtnGoNew_Click);
+			bpk.GetNewHomeButton().Click	+=new EventHandler(btnNewHome_Click);
+			bpk.GetNewButton().Click			+=new EventHandler(BtnGoNew_Click);
             bpk.GetCloseButton().Click		+=new EventHandler(BtnClose_Click);
 			bpk.GetGoNewButton().Click		+=new EventHandler(BtnGoNew_Click);
 			bpk.GetCancelButton().Click		+=new EventHandler(BtnCancel_Click);
@@ -600,7 +600,7 @@ namespace DalvaVel
 			brzr.StatusTextChanged          +=new EventHandler(StatusText_Changed);
 		}
 
-		private void RemoveBrower(BrowserPack bpk)
+		private void RemoveBrowser(BrowserPack bpk)
 		{
 			short i, b_count, bpk_position, stripe, left;
 			BrowserPack bpack;
@@ -608,13 +608,13 @@ namespace DalvaVel
 			b_count = (short) browser_pack_List.Count;
 			bpk_position = GetBrowserPosition(bpk);
 			i = (short) (bpk_position + 1);
-			left = (short) bpk.GetRapperPanel().Left;
+			left = (short) bpk.GetWrapperPanel().Left;
 
 			if(i < b_count){
 				do {
 					bpack = browser_pack_List[i] as BrowserPack;
-					stripe = (short) bpack.GetRapperPanel().Left;
-					bpack.GetRapperPanel().Left = left;
+					stripe = (short) bpack.GetWrapperPanel().Left;
+					bpack.GetWrapperPanel().Left = left;
 					left = stripe;
 					i = (short) (i + 1);
 				} while(i < b_count);
@@ -622,7 +622,7 @@ namespace DalvaVel
 
 			browser_pack_List.RemoveAt(bpk_position);
 
-			PLinearBrowser.Controls.Remove(bpk.GetRapperPanel());
+			PLinearBrowser.Controls.Remove(bpk.GetWrapperPanel());
 
 			UpdateBrowserPositions();
 			ReOrganizeIndicators(0, bpk_position);
@@ -648,19 +648,19 @@ namespace DalvaVel
 
 		private void AddLinearBrowserPack(BrowserPack bpk, int pos, int left)
 		{
-			bpk.GetRapperPanel().Left = left;
-			bpk.GetRapperPanel().Top = 0;
+			bpk.GetWrapperPanel().Left = left;
+			bpk.GetWrapperPanel().Top = 0;
 			
 			Size size;
 			size				 = PLinearBrowser.ClientSize;
-			bpk.GetRapperPanel().Width = size.Width;
+			bpk.GetWrapperPanel().Width = size.Width;
 			size				 = PLinearBrowser.ClientSize;
-			bpk.GetRapperPanel().Height = size.Height;
+			bpk.GetWrapperPanel().Height = size.Height;
 
 			browser_pack_List.Insert(pos, bpk);
 
 			PLinearBrowser.SuspendLayout();
-			PLinearBrowser.Controls.Add(bpk.GetRapperPanel());
+			PLinearBrowser.Controls.Add(bpk.GetWrapperPanel());
 			UpdateBrowserPositions();
 			ReOrganizeIndicators(1, (short) pos);
 			ResizeBrowsers();
@@ -680,14 +680,14 @@ namespace DalvaVel
 				Size size = PLinearBrowser.ClientSize;
 				width = (short) size.Width;
 				bpack = browser_pack_List[(int) pos] as BrowserPack;
-				left = (short) bpack.GetRapperPanel().Left;
+				left = (short) bpack.GetWrapperPanel().Left;
 
 				for(i = pos, count = b_count; i < count; ++i)
 				{
 					bpack = browser_pack_List[i] as BrowserPack;
-					Panel pnl = bpack.GetRapperPanel();
+					Panel pnl = bpack.GetWrapperPanel();
 					pnl.Left = pnl.Left + BROWSER_PANEL_GAP + width;
-					bpack.GetRapperPanel().PerformLayout();
+					bpack.GetWrapperPanel().PerformLayout();
 				}
 
 				AddLinearBrowserPack(bpk, pos, left);
@@ -852,7 +852,7 @@ namespace DalvaVel
 			if(e.KeyChar == '\r')
 			{
 				ComboBox cmbo_box = (ComboBox) sender;
-				InsertInEechAddressBox(cmbo_box.Text);
+				InsertInEachAddressBox(cmbo_box.Text);
 				BrowserPack bpak = GetBrowserPack(cmbo_box);
 				bpak.GetNodeData().SetLocationUrl(cmbo_box.Text);
 				InitiateIENavigation(bpak, "REVISIT");
@@ -1055,10 +1055,10 @@ namespace DalvaVel
 				new_bpk = GetNewBrowserPack(old_bpak.GetUrlCombo().Text);
 
 				if(!close_buttonB)
-					hideclosebutton(new_bpk);
+					HideCloseButton(new_bpk);
 
 				if(!control_buttonsB)
-					hidecontrolpanel(new_bpk);
+					HideControlPanel(new_bpk);
 
 				InsertBrowser(new_bpk, new_pos);
 				PLinearBrowser.PerformLayout();
@@ -1084,7 +1084,7 @@ namespace DalvaVel
 			    BrowserPack br_pk = b_enum.Current as BrowserPack;
 			    if(br_pk.Equals(mpack))
                 {
-				    RemoveBrower(br_pk as BrowserPack);
+				    RemoveBrowser(br_pk as BrowserPack);
 				    browsingRegulator.BrowserNotAvailable(br_pk.GetBrowser());
 				    break;
 			    }
@@ -1414,9 +1414,9 @@ namespace DalvaVel
         {
             ReportBrowsingEvent(bpk, BROWSING_EVENT.BE_START);
 
-            ThreadPool.QueueUserWorkItem(new WaitCallback(BrowseInThred), bpk);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(BrowseInThread), bpk);
         }
-        public static void BrowseInThred(object bpak)
+        public static void BrowseInThread(object bpak)
         {
             BrowserPack bpk = bpak as BrowserPack;
             NodeData nData = bpk.GetNodeData();
@@ -1494,7 +1494,7 @@ namespace DalvaVel
 
 		private void RefreshControls(BrowserPack brpk)
 		{
-			brpk.GetRapperPanel().Refresh();
+			brpk.GetWrapperPanel().Refresh();
 			PProgress.ResumeLayout() ;
 			PLinearBrowser.ResumeLayout();
 		}

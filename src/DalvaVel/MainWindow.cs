@@ -249,7 +249,7 @@ namespace DalvaVel
 			Label lbl = (Label)sender;
 			menu_manager.RemoveOpenOBROTOMenuControls();
 			OBROTOMenuControl mnu = menu_manager.CreateMenu(lbl, false);
-			((MenuInfo)mnu.Tag).SetInovokedByLabel(lbl);
+			((MenuInfo)mnu.Tag).SetInvokedByLabel(lbl);
 			lbl.BorderStyle = BorderStyle.Fixed3D;
 			ShowMenu(mnu);
 		}
@@ -377,7 +377,7 @@ namespace DalvaVel
 
 		private void CloseStudyPlace(ListViewItem lvi)
 		{
-			TabPage tp = tvw_handler.ColseTabPage(lvi);
+			TabPage tp = tvw_handler.CloseTabPage(lvi);
 			if(tp != null)
 				TCStudyPlaces.TabPages.Remove(tp);
 		}

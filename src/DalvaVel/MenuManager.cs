@@ -449,12 +449,12 @@ namespace DalvaVel
 			foreach(object	form_obj in open_obroto_menu_forms) {
 				OBROTOMenuControl form = form_obj as OBROTOMenuControl;
 				MenuInfo info = form.Tag as MenuInfo;
-				lbl = info.GetInovokedByLabel();
+				lbl = info.GetInvokedByLabel();
 				if(lbl != null) {
 					lbl.SuspendLayout();
 					lbl.BorderStyle = BorderStyle.None;
 					lbl.ResumeLayout();
-					info.SetInovokedByLabel(null);
+					info.SetInvokedByLabel(null);
 				}
 				form.Hide();
 			}

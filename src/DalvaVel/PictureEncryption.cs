@@ -51,7 +51,7 @@ namespace DalvaVel
 		private System.Windows.Forms.SaveFileDialog SaveFileDialog;
 		private System.Windows.Forms.TextBox TBxLocation;
 		private System.Windows.Forms.Label label1;
-		private System.Windows.Forms.Timer tymer;
+		private System.Windows.Forms.Timer timer;
 		private System.Drawing.Rectangle hlt_rect;
 		private System.Drawing.Pen hlt_pen;
 		private System.Drawing.Pen clr_pen;
@@ -137,7 +137,7 @@ namespace DalvaVel
 			this.TTp = new System.Windows.Forms.ToolTip(this.components);
 			this.OpenFileDialog = new System.Windows.Forms.OpenFileDialog();
 			this.SaveFileDialog = new System.Windows.Forms.SaveFileDialog();
-			this.tymer = new System.Windows.Forms.Timer(this.components);
+			this.timer = new System.Windows.Forms.Timer(this.components);
 			this.PnlPicture.SuspendLayout();
 			this.PnlPictureBox.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.PictureBox)).BeginInit();
@@ -446,10 +446,10 @@ namespace DalvaVel
 			this.SaveFileDialog.RestoreDirectory = true;
 			this.SaveFileDialog.Title = "Save Encrypted Picture";
 			// 
-			// tymer
+			// timer
 			// 
-			this.tymer.Interval = 500;
-			this.tymer.Tick += new System.EventHandler(this.tymer_Tick);
+			this.timer.Interval = 500;
+			this.timer.Tick += new System.EventHandler(this.timer_Tick);
 			// 
 			// PictureEncryption
 			// 
@@ -1407,15 +1407,15 @@ namespace DalvaVel
 			{
 			if (this.picture_redraw == true)
 				{
-				this.tymer.Stop();
-				this.tymer.Start();
+				this.timer.Stop();
+				this.timer.Start();
 				}
 			}
 
-		private void tymer_Tick(object sender, System.EventArgs e)
+		private void timer_Tick(object sender, System.EventArgs e)
 			{
 			this.RedrawPictureInPieces();
-			this.tymer.Stop();
+			this.timer.Stop();
 			}
 
 		private void ModifyNodeData(TreeNode tnd, string location)

@@ -1450,7 +1450,7 @@ namespace DalvaVel
 		/// that side. For example, a source top-left at 100,50 and another panel with Top 50 and
 		/// Right 80 get a line from 100,50 to 80,50. The lines last only until the next repaint.
 		/// </summary>
-		private void FindAdjecentAlignedElements(Panel srcPnl)
+		private void FindAdjacentAlignedElements(Panel srcPnl)
 		{
 			Graphics gr = PDesignArea.CreateGraphics();
 
@@ -1530,7 +1530,7 @@ namespace DalvaVel
 				srcPnl.Left = srcPnl.Left + difX;
 				srcPnl.Top = srcPnl.Top + difY;
 
-				FindAdjecentAlignedElements(srcPnl);
+				FindAdjacentAlignedElements(srcPnl);
 				
 			}
 		}

@@ -63,11 +63,11 @@ public class TPEngine : IDisposable{
 
 	  //This static method is queued on the thread pool and lets a bee fetch its honey
 
-	  private static void FlyArround (Object abee)
+	  private static void FlyAround (Object abee)
 	    {
 		  ((BB) abee).IsFeelingHungry ();
 		  return;
-	     }//FlyArround ends
+	     }//FlyAround ends
 
 	  //This method validates vss elements found in documents; every tag is accepted
 
@@ -315,7 +315,7 @@ public class TPEngine : IDisposable{
 			   {
 				cut_u_paste_b = new BB ((CutPieceInfo) cpi_enum.Current, MREvent, ind_pnl, cmbo_bx);
 
-				ThreadPool.QueueUserWorkItem (new WaitCallback (FlyArround), (Object) cut_u_paste_b);
+				ThreadPool.QueueUserWorkItem (new WaitCallback (FlyAround), (Object) cut_u_paste_b);
 				busy_bees.Add (cut_u_paste_b);
 				
 		          }while (cpi_enum.MoveNext ());
@@ -363,7 +363,7 @@ public class TPEngine : IDisposable{
 				cpi = (CutPieceInfo) cpi_enum.Current;
 				cut_u_paste_b = new BB (cpi, MREvent, ind_pnl, cmbo_bx);
 
-				ThreadPool.QueueUserWorkItem (new WaitCallback (FlyArround),
+				ThreadPool.QueueUserWorkItem (new WaitCallback (FlyAround),
                                                                   (Object) cut_u_paste_b);
 				busy_bees.Add (cut_u_paste_b);
 				

@@ -505,7 +505,7 @@ namespace DalvaVel
 
 
 
-		public TabPage ColseTabPage(ListViewItem lv_itm)
+		public TabPage CloseTabPage(ListViewItem lv_itm)
 		{
 			IEnumerator		En;
 			TreeView		tv;
@@ -567,7 +567,7 @@ namespace DalvaVel
 			tv.BeforeSelect				+= new System.Windows.Forms.TreeViewCancelEventHandler(this.treeView_BeforeSelect);
 			tv.AfterLabelEdit			+= new System.Windows.Forms.NodeLabelEditEventHandler(this.treeView_LabelEdited);
 			tv.DragEnter				+= new System.Windows.Forms.DragEventHandler(this.NewSiteDragEnter); 
-			tv.DragDrop					+= new System.Windows.Forms.DragEventHandler(this.NewSiteDroped); 
+			tv.DragDrop					+= new System.Windows.Forms.DragEventHandler(this.NewSiteDropped); 
 
 			tv.MouseDown				+= new System.Windows.Forms.MouseEventHandler(this.treeView_MouseDown); 
 	
@@ -811,7 +811,7 @@ namespace DalvaVel
 
 		// Gives the node its own copy of the node data, allocates its image
 		// and clears any home marks below it and in its younger siblings
-		private void ReAdjudtBranch(TreeNode tnd)
+		private void ReAdjustBranch(TreeNode tnd)
 		{
 			NodeData	cln_ndt;
 
@@ -843,7 +843,7 @@ namespace DalvaVel
 
 			//adjust for home and book shelf
 			if(tnd.FirstNode != null)
-				ReAdjudtBranch(tnd.FirstNode);
+				ReAdjustBranch(tnd.FirstNode);
 
 			if( tnd.Nodes.Count == 0)
 				tnd.ImageIndex	= (int)TV_IMAGE.PAGE;
@@ -1136,7 +1136,7 @@ namespace DalvaVel
 		}
 
 
-		private void NewSiteDroped(object sender, System.Windows.Forms.DragEventArgs e)
+		private void NewSiteDropped(object sender, System.Windows.Forms.DragEventArgs e)
 		{
 
 			TreeView trVw = sender as TreeView;

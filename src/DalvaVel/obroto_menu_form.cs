@@ -81,7 +81,7 @@ namespace DalvaVel
 				{
 					// Called inside try so that base.Dispose still runs if releasing the
 					// components throws.
-					ef_Dispose();
+					DisposeComponents();
 				}
 				finally
 				{
@@ -93,7 +93,7 @@ namespace DalvaVel
 				base.Dispose(disposing);  
 			}
 		}
-		private void ef_Dispose()
+		private void DisposeComponents()
 		{
 			if (components != null)
 			{
@@ -352,11 +352,11 @@ namespace DalvaVel
 		{
 			return last_action;
 		}
-		public void SetInovokedByLabel( Label label)
+		public void SetInvokedByLabel( Label label)
 		{
 			inovoked_by_label = label;
 		}
-		public Label GetInovokedByLabel()
+		public Label GetInvokedByLabel()
 		{
 			return inovoked_by_label;
 		}
