@@ -2,7 +2,6 @@ using System;
 using System.Xml.Schema;
 using System.Collections;
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
 using DalvaVel;
 
 	public class MovementHandler : IDisposable
@@ -108,7 +107,7 @@ using DalvaVel;
 			}
 			return tt_str;
 		}
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected virtual void Dispose(bool disposing)
 		{
 		}
 
@@ -186,7 +185,7 @@ using DalvaVel;
 				this.linked_browsing_List.Add(nd);
 			}
 		}
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected virtual void Dispose(bool disposing)
 		{
 		}
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -181,22 +180,22 @@ namespace DalvaVel
         }
 		#endregion
 
-		public void Initialize(ArrayList String_list, [MarshalAs(UnmanagedType.U1)] bool PPB, [MarshalAs(UnmanagedType.U1)] bool CntrlP)
+		public void Initialize(ArrayList String_list, bool PPB, bool CntrlP)
 		{
 			LinearBrowserWithStrings(String_list, PPB, CntrlP);
 		}
 
-		public void Initialize([MarshalAs(UnmanagedType.U1)] bool PPB)
+		public void Initialize(bool PPB)
 		{
 			LinearBrowserWithoutMarkerpanel( PPB );
 		}
 
-		public void Initialize(string str, [MarshalAs(UnmanagedType.U1)] bool CntrlP)
+		public void Initialize(string str, bool CntrlP)
 		{
 			LinearBrowserWithoutControlPanelwithString(str, CntrlP);
 		}
 
-		public void Initialize([MarshalAs(UnmanagedType.U1)] bool CntrlP, [MarshalAs(UnmanagedType.U1)] bool closebtn)
+		public void Initialize(bool CntrlP, bool closebtn)
 		{
 			if(CntrlP)
 				LinearBrowserWithControlPanel(closebtn);
@@ -237,7 +236,7 @@ namespace DalvaVel
 			close_buttonB = false;
 			new_bpk.GetCloseButton().Height = 0;
 		}
-		private void LinearBrowserWithControlPanel([MarshalAs(UnmanagedType.U1)] bool closebtn)
+		private void LinearBrowserWithControlPanel(bool closebtn)
 		{
 			InitializePrivateData();
 
@@ -258,7 +257,7 @@ namespace DalvaVel
 			new_bpk.GetBrowserControlPanel().Height = 0;
 		}
 
-		private void LinearBrowserWithoutControlPanel([MarshalAs(UnmanagedType.U1)] bool CntrlP)
+		private void LinearBrowserWithoutControlPanel(bool CntrlP)
 		{
 			InitializePrivateData();
 
@@ -273,7 +272,7 @@ namespace DalvaVel
 			SetNewHomeButton(new_bpk);
 		}
 
-		private void LinearBrowserWithoutControlPanelwithString(string address, [MarshalAs(UnmanagedType.U1)] bool CntrlP)
+		private void LinearBrowserWithoutControlPanelwithString(string address, bool CntrlP)
 		{
 			InitializePrivateData();
 
@@ -292,7 +291,7 @@ namespace DalvaVel
 			InsertBrowser(new_bpk, 0);
 		}
 	
-		private void LinearBrowserWithoutMarkerpanel([MarshalAs(UnmanagedType.U1)] bool PProgressBase)
+		private void LinearBrowserWithoutMarkerpanel(bool PProgressBase)
 		{
 			InitializePrivateData();
 
@@ -307,7 +306,7 @@ namespace DalvaVel
 			InsertBrowser(new_bpk, 0);
 		}
 
-		private void LinearBrowserWithStrings(ArrayList String_list, [MarshalAs(UnmanagedType.U1)] bool PProgressBase, [MarshalAs(UnmanagedType.U1)] bool CntrlP)
+		private void LinearBrowserWithStrings(ArrayList String_list, bool PProgressBase, bool CntrlP)
 		{
 			InitializePrivateData();
 
@@ -1634,7 +1633,7 @@ namespace DalvaVel
 		}
 
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			if(disposing)
 			{

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
 using System.Collections;
-using System.Runtime.InteropServices;
 
 #endregion
 
@@ -38,7 +37,6 @@ public class TPEngine : IDisposable{
 	  //This method checks whether all busy bees are fed.
 	  //the bool returned indicates whether all bees are fed
 
-	 [return: MarshalAs(UnmanagedType.U1)]
 	 private bool AreBusyBeesFed (ArrayList busy_bees)
 	  {
 		IEnumerator b_bee_enum;
@@ -71,7 +69,6 @@ public class TPEngine : IDisposable{
 
 	  //This method validates vss elements found in documents; every tag is accepted
 
-	  [return: MarshalAs(UnmanagedType.U1)]
 	  private bool ValidateVSSTag (string vss_str)
 	    {
 		return true;
@@ -724,7 +721,7 @@ public class TPEngine : IDisposable{
 	}//ClearDocument ends
 #region IDisposable Members
 
-    protected virtual void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void Dispose (bool disposing)
     {
 	if (disposing)
 	   MREvent.Close ();
