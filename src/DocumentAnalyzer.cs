@@ -13,10 +13,6 @@ public class DocumentAnalyzer: IDisposable
 	{
 	}
 
-    private void ea()
-    {
-    }
-
     private string ExtractHTMLLink(HtmlElement pLink)
     {
 

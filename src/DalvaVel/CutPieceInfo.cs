@@ -519,9 +519,6 @@ namespace DalvaVel
         {
             return (access_duration);
         }
-        private void dl()
-        {
-        }
 
         protected virtual void Dispose(bool disposing)
             {

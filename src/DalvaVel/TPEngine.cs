@@ -30,10 +30,6 @@ public class TPEngine : IDisposable{
 	       }
 	  #endregion Constructor
 
-	private void ec()
-	  {
-	   }
-    
 	  //This method checks whether all busy bees are fed.
 	  //the bool returned indicates whether all bees are fed
 
