@@ -116,13 +116,12 @@ public class DisplayHandler : IDisposable
 			{
 				System.Collections.IEnumerator e = bpk_lst.GetEnumerator();
 				System.Windows.Forms.Panel panel;
-				bool b = true;
 				if(e.MoveNext())
 				{
 					do
 					{
 						panel = ((BrowserPack)e.Current).GetBrowserControlPanel();
-						if(this.pnlState == b)
+						if(this.pnlState)
 							panel.Hide();
 						else
 							panel.Show();
@@ -173,10 +172,9 @@ public class DisplayHandler : IDisposable
 			this.columnsORrows = header_node.GetViewColumns();
 			this.vw_orient = header_node.GetViewOrientation();
 			this.height = header_node.GetHeight(); this.width = header_node.GetWidth();
-			System.Drawing.Point temp_pt = new System.Drawing.Point(0, 0);
 			// Scrolling back to the origin first makes the Locations set below count from the
 			// top-left of the content rather than from the scrolled view.
-			this.multipleBrowserPanel.AutoScrollPosition = temp_pt;
+			this.multipleBrowserPanel.AutoScrollPosition = new System.Drawing.Point(0, 0);
 			hp = vp = 5; col_ctr = row_ctr = 0;
 			
 			// With show-all off, only the latest batch, or as much of it as the list keeps, is

@@ -50,13 +50,10 @@ using DalvaVel;
 					this.fwd_Lbl.Enabled=true;
 				}
 				string bkd_ar,fwd_ar;
-				short l=(short)this.browsingList.Count,h,gh;
-				gh=(short)(l-this.browsing_pointer-1);
+				short gh=(short)(this.browsingList.Count-this.browsing_pointer-1);
 				fwd_ar=gh.ToString()+" more to go";
 				this.toolTips.SetToolTip(this.fwd_Lbl,fwd_ar);
-				l=(short)(browsingList.Count);
-				h=browsing_pointer;
-				bkd_ar=h.ToString()+" more to go";
+				bkd_ar=browsing_pointer.ToString()+" more to go";
 				this.toolTips.SetToolTip(this.bkd_Lbl,bkd_ar);
 			}
 			else

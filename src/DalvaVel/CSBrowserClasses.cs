@@ -221,8 +221,7 @@ namespace DalvaVel
 		{
 			// Encoding.Default decodes the response with the system's ANSI code page.
 			this.client = new System.Net.WebClient();
-			System.Text.Encoding def = System.Text.Encoding.Default;
-			this.client.Encoding = def;
+			this.client.Encoding = System.Text.Encoding.Default;
 			this.client.Headers.Add(System.Net.HttpRequestHeader.UserAgent,"eBBee/1.0 DalvaVel/1.0.9");
 			this.client.DownloadStringCompleted += new DownloadStringCompletedEventHandler(this.DownloadStringCompleted);
 			this.client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(this.DownloadProgressChanged);
@@ -253,28 +252,22 @@ namespace DalvaVel
 				switch(br_evnt)
 				{
 					case BROWSING_EVENT.BE_START: 
-						System.Drawing.Color o_color = System.Drawing.Color.Orange;
-						this.indicator_pnl.BackColor =  o_color;
+						this.indicator_pnl.BackColor = System.Drawing.Color.Orange;
 						break;
 					case BROWSING_EVENT.BE_PROGRESS: 
-						System.Drawing.Color g_color = System.Drawing.Color.Green;
-						this.indicator_pnl.BackColor =  g_color;
+						this.indicator_pnl.BackColor = System.Drawing.Color.Green;
 						break;
 					case BROWSING_EVENT.BE_BUSY: 
-						System.Drawing.Color o1_color = System.Drawing.Color.Orange;
-						this.indicator_pnl.BackColor =  o1_color;
+						this.indicator_pnl.BackColor = System.Drawing.Color.Orange;
 						break;
 					case BROWSING_EVENT.BE_COMPLETE: 
-						System.Drawing.Color lg_color = System.Drawing.Color.LightGreen;
-						this.indicator_pnl.BackColor =  lg_color;
+						this.indicator_pnl.BackColor = System.Drawing.Color.LightGreen;
 						break;
 					case BROWSING_EVENT.BE_INTERRUPT:
-						System.Drawing.Color y_color = System.Drawing.Color.Yellow;
-						this.indicator_pnl.BackColor =  y_color;
+						this.indicator_pnl.BackColor = System.Drawing.Color.Yellow;
 						break;
 					case BROWSING_EVENT.BE_ERROR:
-						System.Drawing.Color r_color = System.Drawing.Color.Red;
-						this.indicator_pnl.BackColor =  r_color;
+						this.indicator_pnl.BackColor = System.Drawing.Color.Red;
 						break;
 					default: break;
 				}
@@ -405,7 +398,6 @@ namespace DalvaVel
 					beg = temp.LastIndexOf("<");
 					end = temp.IndexOf(" ", beg);
 					tg_token = temp.Substring(beg+1, end-beg-1);
-					this.Tag = tg_token;
 					this.Tag = tg_token.ToUpper();
 				}
 			}

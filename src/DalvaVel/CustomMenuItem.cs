@@ -19,7 +19,7 @@ namespace DalvaVel
 		private short				 base_index;			// Index of the image for this menu item
 															// in the Image List used by all element of
 															// this menu system
-		private short				 selcted_index;			// Index of the image for this menu item
+		private short				 selected_index;			// Index of the image for this menu item
 															// in the Image List used by all element of
 															// this menu system whwnhighlighted
 		private bool				 is_line;				// Flag to handle sepearater role
@@ -43,7 +43,7 @@ namespace DalvaVel
 			name_label.BackColor = Color.Transparent;
 			shortcut_label.BackColor = Color.Transparent;
 			base_index = base_indx;
-			selcted_index = sel_indx;
+			selected_index = sel_indx;
 
 			//Set the image list used for the shortcut image of the menu item.
 			shortcut_label.ImageList = img_lst;
@@ -93,7 +93,7 @@ namespace DalvaVel
 			name_label.BackColor = Color.Transparent;
 			shortcut_label.BackColor = Color.Transparent;
 			base_index = base_indx;
-			selcted_index = sel_indx;
+			selected_index = sel_indx;
 
 			image_label.ImageList = img_lst;
 			name_label.Text = "  " + name;
@@ -205,7 +205,7 @@ namespace DalvaVel
 			name_label.BackColor = highlight_colour;
 			shortcut_label.BackColor = highlight_colour;
 			//Change colour of the image related to that menu item
-			image_label.ImageIndex = selcted_index;
+			image_label.ImageIndex = selected_index;
 			// get menuform's menuinfo
 			OBROTOMenuControl mouseEnteredMnuCtrl = ((Label)sender).Parent.Parent.Parent as OBROTOMenuControl;
 			MenuInfo miObj			= (MenuInfo) mouseEnteredMnuCtrl.Tag;
@@ -428,7 +428,7 @@ namespace DalvaVel
 			name_label.BackColor				= highlight_colour;
 			shortcut_label.BackColor			= highlight_colour;
 			//Change colour of the image related to that menu item
-			shortcut_label.ImageIndex = selcted_index;
+			shortcut_label.ImageIndex = selected_index;
 			((MenuInfo)((OBROTOMenuControl)((Label)sender).Parent.Parent.Parent).Tag).SetLastAction(LASTACTION.ENTERED);
 			OBROTOMenuControl	mouseEnteredMnuCtrl = ((Label)sender).Parent.Parent.Parent as OBROTOMenuControl;
 			Label mouseEnteredLbl				= (Label)sender;

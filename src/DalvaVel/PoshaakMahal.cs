@@ -1032,9 +1032,8 @@ namespace DalvaVel
 						
 
 			short width = (short) PElementView.Width;
-			short halwdth = (short) WBrsr.Width;
 
-			if(width > WBrsr.Width)	{ WBrsr.Left = (width-halwdth)/2; }
+			if(width > WBrsr.Width)	{ WBrsr.Left = (width-WBrsr.Width)/2; }
 
 			else { WBrsr.Left = 0; }
 
@@ -1267,17 +1266,17 @@ namespace DalvaVel
 		private void TransferElement(HtmlDocument html_doc)
 		{
 			HtmlElement pBaseElmnt = cutpieceinfo.GetHtmlElement();
-			HtmlElement pCloneElemennt;
+			HtmlElement pCloneElement;
 
 			Rectangle rect = pBaseElmnt.OffsetRectangle;
 
 			PrepareBrowser4ElementView(rect, pBaseElmnt); 
 
 			// Insert element domain all clean.
-			pCloneElemennt = html_doc.CreateElement(pBaseElmnt.TagName);
-			html_doc.Body.FirstChild.AppendChild(pCloneElemennt);
+			pCloneElement = html_doc.CreateElement(pBaseElmnt.TagName);
+			html_doc.Body.FirstChild.AppendChild(pCloneElement);
 
-			pCloneElemennt.OuterHtml = cutpieceinfo.GetOuterHtml();
+			pCloneElement.OuterHtml = cutpieceinfo.GetOuterHtml();
 		}
 
 		/// <summary>
@@ -1552,12 +1551,11 @@ namespace DalvaVel
 				Point pntScrn = btn.PointToScreen(pntBtn);
 				Point pntPnl = PDesignArea.PointToClient(pntScrn);
 
-				Point allspt = PDesignArea.AutoScrollPosition;
-				Point pntPntl = PDesignArea.AutoScrollPosition; 
+				Point pntScrl = PDesignArea.AutoScrollPosition; 
 				// AutoScrollPosition is zero or negative, so subtracting it gives content
 				// coordinates. For example, a panel at client 30,40 scrolled down 100 gives 30,140;
 				// the panel's place, not the pointer's, becomes the stored destination.
-				Point fcdpn = new Point(pnl.Left - pntPntl.X, pnl.Top - allspt.Y); 
+				Point pntDstn = new Point(pnl.Left - pntScrl.X, pnl.Top - pntScrl.Y); 
 
 				if(pntPnl.X >= 0 && pntPnl.Y >= 0)
 				{
@@ -1566,7 +1564,7 @@ namespace DalvaVel
 					btn.BringToFront();
 
 					CutPieceInfo cpi = (CutPieceInfo) pnl.Tag;
-					cpi.SetDstnLocation(fcdpn); 
+					cpi.SetDstnLocation(pntDstn); 
 					SetElementInfo(pnl, cpi);
 				}else 
 				{
@@ -1777,9 +1775,8 @@ namespace DalvaVel
 		/// </summary>
 		private void WriteMiddlePartOfDocString(StreamWriter swtr, CutPieceInfo cpi)
 		{
-			string MeirAchiaMaddar	=	"\t\t" + "<VSS " ;
+			string vss_begin		=	"\t\t" + "<VSS " ;
 			string str;
-			string rbr;
 			string vss_id			=	" id=\"" + cpi.GetElementID() + "\" " ;
 			string vss_top;
 			string vss_left;
@@ -1787,14 +1784,14 @@ namespace DalvaVel
 			string vss_height;
 			string vss_src			=	" src=\"" + cpi.GetDocUrl() + "\" " ;
 
-			string rankef			=	" >" + "\n" ;
+			string vss_end			=	" >" + "\n" ;
 
 			vss_top					=	" top=" + Convert.ToString(cpi.GetDstnLocation().Y) + "px" ;
 			vss_left				=	" left=" + Convert.ToString(cpi.GetDstnLocation().X) + "px" ;
 			vss_width				=	" width=" + Convert.ToString(cpi.GetWidth()) + "px" ;
 			vss_height				=	" height=" + Convert.ToString(cpi.GetHeight()) + "px";
 
-			str = MeirAchiaMaddar + vss_src + vss_id + vss_top + vss_left + vss_width + vss_height + rankef;
+			str = vss_begin + vss_src + vss_id + vss_top + vss_left + vss_width + vss_height + vss_end;
 			swtr.Write(str);
 		}
 

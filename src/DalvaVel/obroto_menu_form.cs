@@ -288,7 +288,7 @@ namespace DalvaVel
 		private OBROTOMenuControl parent_menu_control;
 		private String selected_menuitem_name;
 		private Label selected_menu_label;
-		private Label inovoked_by_label;
+		private Label invoked_by_label;
 		private Label last_visited_label;
 		private LASTACTION last_action;
 
@@ -300,7 +300,7 @@ namespace DalvaVel
 			selected_menuitem_name = null;
 			selected_menu_label = null;
 			last_visited_label = null;
-			inovoked_by_label = null;
+			invoked_by_label = null;
 			// No selection, parent or submenu until set; the last action starts as NOT_ENTERED.
 			last_action = LASTACTION.NOT_ENTERED;
 		}
@@ -354,11 +354,11 @@ namespace DalvaVel
 		}
 		public void SetInvokedByLabel( Label label)
 		{
-			inovoked_by_label = label;
+			invoked_by_label = label;
 		}
 		public Label GetInvokedByLabel()
 		{
-			return inovoked_by_label;
+			return invoked_by_label;
 		}
 		public void SetLastVisitedLabel( Label label)
 		{
