@@ -17,7 +17,6 @@ public class DocumentAnalyzer: IDisposable
     {
 
         string med = null;
-        string value = pLink.InnerText;
         string s = pLink.OuterHtml;
         int index = s.IndexOf("href=\"");
         if (index != -1)

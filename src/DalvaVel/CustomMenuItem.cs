@@ -640,7 +640,7 @@ namespace DalvaVel
 		******************************************************************/
 		private Label GetNameMenuLabel(Label lbl)
 		{
-			ArrayList lst = ((ArrayList)((MenuInfo)((OBROTOMenuControl)(lbl.Parent.Parent).Parent).Tag).GetCustomMenuItemList());
+			ArrayList lst = ((MenuInfo)((OBROTOMenuControl)(lbl.Parent.Parent).Parent).Tag).GetCustomMenuItemList();
 
 			IEnumerator enumr = lst.GetEnumerator();
 

@@ -280,7 +280,7 @@ namespace DalvaVel
 
 			BrowserPack new_bpk = GetNewBrowserPack("");
 
-			WebBrowser br = new_bpk.GetBrowser() as WebBrowser;
+			WebBrowser br = new_bpk.GetBrowser();
 			br.Navigate(address);
 
 			if(!CntrlP)
@@ -320,7 +320,7 @@ namespace DalvaVel
 			{
 				new_bpk = GetNewBrowserPack("");
 
-				WebBrowser br = new_bpk.GetBrowser() as WebBrowser;
+				WebBrowser br = new_bpk.GetBrowser();
 				str = (String) String_list[str_index];
 				br.Navigate(str);
 
@@ -345,7 +345,7 @@ namespace DalvaVel
 			int width;
 
 			size = PProgressInnerBase.ClientSize;
-			width = (int)size.Width;
+			width = size.Width;
 			pt = new Point(width - 60, 10);
 			new_btn.Location = pt;
 
@@ -359,7 +359,7 @@ namespace DalvaVel
 			int width;
 
 			size = PProgressInnerBase.ClientSize;
-			width = (int)size.Width;
+			width = size.Width;
 			pt = new Point(width - 30, 10);
 			new_btn.Location = pt;
 
@@ -463,7 +463,7 @@ namespace DalvaVel
 
 		public BrowserPack GetBrowserPack(short index)
 		{
-			return browser_pack_List[(int) index] as BrowserPack;
+			return browser_pack_List[index] as BrowserPack;
 		}
 
 		private BrowserPack GetBrowserPack(Button button)
@@ -678,7 +678,7 @@ namespace DalvaVel
 				short left, width;
 				Size size = PLinearBrowser.ClientSize;
 				width = (short) size.Width;
-				bpack = browser_pack_List[(int) pos] as BrowserPack;
+				bpack = browser_pack_List[pos] as BrowserPack;
 				left = (short) bpack.GetWrapperPanel().Left;
 
 				for(i = pos, count = b_count; i < count; ++i)
@@ -717,7 +717,7 @@ namespace DalvaVel
 		private void InitiateIENavigation(BrowserPack bpak, String br_type)
 		{
 			String url_str;
-			WebBrowser brzr = bpak.GetBrowser() as WebBrowser;
+			WebBrowser brzr = bpak.GetBrowser();
 			url_str = bpak.GetNodeData().GetLocationUrl();
 
 			try
@@ -735,7 +735,7 @@ namespace DalvaVel
 
 		private void InitiateIEForward(BrowserPack bpak, String br_type)
 		{		
-			WebBrowser brzr = bpak.GetBrowser() as WebBrowser;
+			WebBrowser brzr = bpak.GetBrowser();
 			try
 			{
 				bpak.SetFeedback(SIGNAL.BUSY);
@@ -751,7 +751,7 @@ namespace DalvaVel
 
 		private void InitiateIEBackward(BrowserPack bpak, String br_type)
 		{
-			WebBrowser brzr = bpak.GetBrowser() as WebBrowser;
+			WebBrowser brzr = bpak.GetBrowser();
 			try
 			{
 				bpak.SetFeedback(SIGNAL.BUSY);
@@ -767,7 +767,7 @@ namespace DalvaVel
 
 		private void InitiateIERefresh(BrowserPack bpak, String br_type)
 		{
-			WebBrowser brzr = bpak.GetBrowser() as WebBrowser;
+			WebBrowser brzr = bpak.GetBrowser();
 			try
 			{
 				bpak.SetFeedback(SIGNAL.BUSY);
@@ -784,7 +784,7 @@ namespace DalvaVel
 
 		private void InitiateIECancel(BrowserPack bpak)
 		{
-			WebBrowser brzr = bpak.GetBrowser() as WebBrowser;
+			WebBrowser brzr = bpak.GetBrowser();
 			if(brzr.ReadyState == WebBrowserReadyState.Loading)
 			{
 				try
@@ -940,7 +940,7 @@ namespace DalvaVel
 					BrowserPack bpak;
 					NodeData nData = new NodeData();
 					bpak = GetBrowserPack(cmbo);
-					WebBrowser brs = bpak.GetBrowser() as WebBrowser;
+					WebBrowser brs = bpak.GetBrowser();
 					nData.SetLocationUrl(brs.Url.AbsoluteUri);
 					bpak.GetUrlCombo().DoDragDrop(nData, DragDropEffects.All);
 				}    
@@ -1083,7 +1083,7 @@ namespace DalvaVel
 			    BrowserPack br_pk = b_enum.Current as BrowserPack;
 			    if(br_pk.Equals(mpack))
                 {
-				    RemoveBrowser(br_pk as BrowserPack);
+				    RemoveBrowser(br_pk);
 				    browsingRegulator.BrowserNotAvailable(br_pk.GetBrowser());
 				    break;
 			    }
@@ -1328,7 +1328,7 @@ namespace DalvaVel
             short i;
             for(i = 0; i < PProgress.Controls.Count; ++i)
             {
-                if(sender.Equals(PProgress.Controls[(int) i])) break;
+                if(sender.Equals(PProgress.Controls[i])) break;
             }
 
             if(i < PProgress.Controls.Count)
@@ -1421,7 +1421,7 @@ namespace DalvaVel
             NodeData nData = bpk.GetNodeData();
             String url_str;
 
-            WebBrowser brzr = bpk.GetBrowser() as WebBrowser;
+            WebBrowser brzr = bpk.GetBrowser();
 
             url_str = nData.GetLocationUrl();
 
@@ -1544,7 +1544,7 @@ namespace DalvaVel
 
         private void SetToolTip(BrowserPack bpk, BROWSING_EVENT br_evnt, short pos)
         {
-            WebBrowser brs = bpk.GetBrowser() as WebBrowser;
+            WebBrowser brs = bpk.GetBrowser();
             SetToolTip(brs, br_evnt, pos);
         }
         private void SetToolTip(WebBrowser browser, BROWSING_EVENT br_evnt, short pos)

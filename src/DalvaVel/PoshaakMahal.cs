@@ -1461,13 +1461,8 @@ namespace DalvaVel
 			Point srcTL, srcTR, srcBL, srcBR, 
 				dstTL, dstTR, dstBL, dstBR;
 
-			dstBL = new Point(0,0);
-			dstTR = new Point(0,0);
-			dstBR = new Point(0,0);
-			dstTL = new Point(0,0);
-
 			Rectangle srcRect = srcPnl.Bounds;
-			Rectangle dstRect = new Rectangle();
+			Rectangle dstRect;
 
 			srcTL = new Point(srcRect.Left, srcRect.Top);
 			srcTR = new Point(srcRect.Right, srcRect.Top);

@@ -229,7 +229,6 @@ public class TPEngine : IDisposable{
 			do
 			   {
 				elmnt =  (HtmlElement) vss_enum.Current;
-				string real_shit = elmnt.OuterHtml;
 				cut_piece = GetCpi (elmnt);
 				if (cut_piece != null)
 				  {
@@ -308,7 +307,7 @@ public class TPEngine : IDisposable{
 			   {
 				cut_u_paste_b = new BB ((CutPieceInfo) cpi_enum.Current, MREvent, ind_pnl, cmbo_bx);
 
-				ThreadPool.QueueUserWorkItem (new WaitCallback (FlyAround), (Object) cut_u_paste_b);
+				ThreadPool.QueueUserWorkItem (new WaitCallback (FlyAround), cut_u_paste_b);
 				busy_bees.Add (cut_u_paste_b);
 				
 		          }while (cpi_enum.MoveNext ());
@@ -357,7 +356,7 @@ public class TPEngine : IDisposable{
 				cut_u_paste_b = new BB (cpi, MREvent, ind_pnl, cmbo_bx);
 
 				ThreadPool.QueueUserWorkItem (new WaitCallback (FlyAround),
-                                                                  (Object) cut_u_paste_b);
+                                                                  cut_u_paste_b);
 				busy_bees.Add (cut_u_paste_b);
 				
 		          }while (cpi_enum.MoveNext ());
@@ -443,8 +442,6 @@ public class TPEngine : IDisposable{
 		short i;
 		uint tally;
 		
-		tally =  (uint)ctr;
-
 		if (ctr > 0)
 		    {
 		     tally = (uint)ctr;
@@ -472,8 +469,6 @@ public class TPEngine : IDisposable{
 	   {
 		uint tally;
 		int k;
-
-		tally = (uint)ctr;
 
 		if (ctr > 0)
 		   {

@@ -99,7 +99,7 @@ namespace DalvaVel
 			ndt.SetWidth(nd.GetWidth());
 
 			// make a copy of the parent's tailored data array
-			ndt.SetTailoredData(new ArrayList((ICollection)nd.GetTailoredData()));
+			ndt.SetTailoredData(new ArrayList(nd.GetTailoredData()));
 
 			return ndt;
 		}
@@ -517,7 +517,7 @@ namespace DalvaVel
 				do
 				{
 					tp	= (TabPage)En.Current;
-					tv = (TreeView)(((TabPage)tp).Controls[0]);
+					tv = (TreeView)(tp.Controls[0]);
 
 					if( ((ListViewItem)tv.Tag).Equals(lv_itm))
 					{

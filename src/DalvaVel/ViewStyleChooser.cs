@@ -705,7 +705,7 @@ namespace DalvaVel
 			pictureBox1.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
 			size = new Size(width, height);
 			pictureBox1.Size = size;
-			pictureBox1.Image  = (System.Drawing.Image)IL4DockStyle.Images[index];
+			pictureBox1.Image  = IL4DockStyle.Images[index];
 			pictureBox1.TabIndex = 0;
 			pictureBox1.TabStop = false;
 
