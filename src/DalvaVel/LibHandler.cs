@@ -371,11 +371,11 @@ namespace DalvaVel
 			new_node.Text = tag_node.GetLocationName();
 			new_node.Tag = tag_node;
 			if( tag_node.GetLocationUrl().Equals("") )
-				new_node.ImageIndex = 1;
+				new_node.ImageIndex = (int)TV_IMAGE.FOLDER;
 			else
-				new_node.ImageIndex = 2;
+				new_node.ImageIndex = (int)TV_IMAGE.PAGE;
 			if( tag_node.IsHome() )
-				new_node.ImageIndex = 3;
+				new_node.ImageIndex = (int)TV_IMAGE.HOME;
 			return new_node; 
 		}
 		const int NO_OP=0,EXP_CHILD=1,EXP_CHL_OR_SBL=2,EXP_SBL=3;
