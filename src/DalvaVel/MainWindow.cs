@@ -691,10 +691,10 @@ namespace DalvaVel
 			TreeNode tnd = GetSelectedNode();
 			if(tnd == null || tnd.Nodes.Count != 36)
 				return;
-			EPKeyEntry kent = new EPKeyEntry(ILSkin);
-			kent.SetSkin(0);
-			if(kent.ShowDialog(this) == DialogResult.OK)
-				browsing_manager.ShowEncryptedPicture(tnd, kent.GetKeyword());
+			EPKeyEntry key_entry = new EPKeyEntry(ILSkin);
+			key_entry.SetSkin(0);
+			if(key_entry.ShowDialog(this) == DialogResult.OK)
+				browsing_manager.ShowEncryptedPicture(tnd, key_entry.GetKeyword());
 		}
 
 		private void CloseSelectedStudyPlace()

@@ -146,22 +146,22 @@ public class TPEngine : IDisposable{
 		cpi.SetDocUrl (src_str);
 		cpi.SetElementID (id_str);
 
-		int num1;
-		int num2;
+		int top;
+		int left;
 
 		//top left coordinates in cpi are encoded in the destination or output html doc  
-		num1 =  GetValue (pxl_tp_str);
-		num2 =  GetValue (pxl_lft_str);
+		top =  GetValue (pxl_tp_str);
+		left =  GetValue (pxl_lft_str);
 
-		cpi.SetDstnLocation (new Point (num2, num1));
+		cpi.SetDstnLocation (new Point (left, top));
 
-		int num3;
-		int num4;
+		int height;
+		int width;
 
-		num3 = GetValue (pixel_height_str);
-		num4 = GetValue (pixel_width_str);
+		height = GetValue (pixel_height_str);
+		width = GetValue (pixel_width_str);
 
-		cpi.SetSize (num3, num4);
+		cpi.SetSize (height, width);
 
 		//fetch domain
 		Uri uri = new Uri (cpi.GetDocUrl());
@@ -191,23 +191,23 @@ public class TPEngine : IDisposable{
 		cpi.SetDocUrl (src_str);
 		cpi.SetElementID (id_str);
 
-		int num1;
-		int num2;
+		int top;
+		int left;
 
-		num1 =  GetValue (pxl_tp_str);
-		num2 =  GetValue (pxl_lft_str);
+		top =  GetValue (pxl_tp_str);
+		left =  GetValue (pxl_lft_str);
 
 
 		//cpi encodes locations of left corner as output or destination doc locations (not the source ones) 
-		cpi.SetDstnLocation (new Point (num2, num1));
+		cpi.SetDstnLocation (new Point (left, top));
 
-		int num3;
-		int num4;
+		int height;
+		int width;
 
-		num3 = GetValue (pixel_height_str);
-		num4 = GetValue (pixel_width_str);
+		height = GetValue (pixel_height_str);
+		width = GetValue (pixel_width_str);
 
-		cpi.SetSize (num3, num4);
+		cpi.SetSize (height, width);
 
 		return cpi;
 	   }//GetCpi ends
@@ -599,21 +599,19 @@ public class TPEngine : IDisposable{
 	private string AddStyle (CutPieceInfo cpi, string hny_str)
 	  {
 		int i,tale_1, quote_2, px;
-		String style, l_1, t_1, h_2, w_3;
+		String style, left_str, top_str, height_str, width_str;
 		
-		Point cut_locn;
 		Point locn = cpi.GetDstnLocation();
-		t_1 = Convert.ToString (locn.Y)+ "px";
-		cut_locn = cpi.GetDstnLocation();
-		l_1 = Convert.ToString (cut_locn.X) + "px";
-		h_2 = Convert.ToString (cpi.GetHeight() ) + "px";
-		w_3 = Convert.ToString (cpi.GetWidth() ) + "px";
+		top_str = Convert.ToString (locn.Y)+ "px";
+		left_str = Convert.ToString (locn.X) + "px";
+		height_str = Convert.ToString (cpi.GetHeight() ) + "px";
+		width_str = Convert.ToString (cpi.GetWidth() ) + "px";
 
 	
-	style =  " style=\"position:absolute; overflow:auto; top:"+t_1+
-			"; left:"+l_1+
-			"; height:"+h_2+
-			"; width:"+w_3 +
+	style =  " style=\"position:absolute; overflow:auto; top:"+top_str+
+			"; left:"+left_str+
+			"; height:"+height_str+
+			"; width:"+width_str +
 				  "\" ";
 		
 

@@ -596,15 +596,15 @@ namespace DalvaVel
 
 		private void tab_pageEnter(object sender, System.EventArgs e)
 		{
-			TabPage asd = (TabPage)sender;
-			selected_tv = (TreeView)asd.Tag;
+			TabPage tab_page = (TabPage)sender;
+			selected_tv = (TreeView)tab_page.Tag;
 		}
 
 			
 		private void tab_pageClicked(object sender, System.EventArgs e)
 		{
-			TabPage asd = (TabPage)sender;
-			selected_tv = (TreeView)asd.Tag;
+			TabPage tab_page = (TabPage)sender;
+			selected_tv = (TreeView)tab_page.Tag;
 			menu_manager.EnableAllMenuItems("Study Place", true);
 			menu_manager.EnableAllMenuItems("New", true);	
 			Check4Protection();
@@ -980,64 +980,40 @@ namespace DalvaVel
 		// new updated on 21/8/4
 		private void ContextMenu4EP(TreeNode tnd)
 		{
-			string stri;
-			string str0;
-			string str1;
-			string str2;
-			string str3;
-			string str4;
-			string str5;
-			string str6;
-			string str7;
-			string str8;
-			string str9;
-
-			str1 = "New";
-			menu_manager.DisableMenuItem("Study Place", str1);
-			menu_manager.DisableMenuItem("New", str1);	
-			str9 = "Bookmark";
-			menu_manager.DisableMenuItem("Study Place", str9);
-			menu_manager.DisableMenuItem("New", str9);	
-			str8 = "Paste";
-			menu_manager.DisableMenuItem("Study Place", str8);
-			menu_manager.DisableMenuItem("New", str8);	
+			menu_manager.DisableMenuItem("Study Place", "New");
+			menu_manager.DisableMenuItem("New", "New");	
+			menu_manager.DisableMenuItem("Study Place", "Bookmark");
+			menu_manager.DisableMenuItem("New", "Bookmark");	
+			menu_manager.DisableMenuItem("Study Place", "Paste");
+			menu_manager.DisableMenuItem("New", "Paste");	
 
 			// check for the parent Node - if it is EP then remove the delete all together - for 
 			//	individual pages
 			if(tnd.Parent != null && ((NodeData)tnd.Parent.Tag).GetViewType() == VIEWTYPE.PICTURE)
 					DisableMenuItem("Delete");
 
-			str5 = "New";
-			menu_manager.DisableMenuItem("Study Place", str5);
-			menu_manager.DisableMenuItem("New", str5);	
-			str7 = "Go";
-			menu_manager.DisableMenuItem("Study Place", str7);
-			menu_manager.DisableMenuItem("New", str7);	
-			str6 = "Go-Filmstrip";
-			menu_manager.DisableMenuItem("Study Place", str6);
-			menu_manager.DisableMenuItem("New", str6);	
-			str3 = "Bind";
-			menu_manager.DisableMenuItem("Study Place", str3);
-			menu_manager.DisableMenuItem("New", str3);	
-			str2 = "Bind As";
-			menu_manager.DisableMenuItem("Study Place", str2);
-			menu_manager.DisableMenuItem("New", str2);	
+			menu_manager.DisableMenuItem("Study Place", "New");
+			menu_manager.DisableMenuItem("New", "New");	
+			menu_manager.DisableMenuItem("Study Place", "Go");
+			menu_manager.DisableMenuItem("New", "Go");	
+			menu_manager.DisableMenuItem("Study Place", "Go-Filmstrip");
+			menu_manager.DisableMenuItem("New", "Go-Filmstrip");	
+			menu_manager.DisableMenuItem("Study Place", "Bind");
+			menu_manager.DisableMenuItem("New", "Bind");	
+			menu_manager.DisableMenuItem("Study Place", "Bind As");
+			menu_manager.DisableMenuItem("New", "Bind As");	
 
 			// only a node with exactly 36 children keeps the editing items enabled
 			if(tnd.Nodes.Count != 36)
 			{
-				str0 = "Edit";
-				menu_manager.DisableMenuItem("Study Place", str0);
-				menu_manager.DisableMenuItem("New", str0);	
-				stri = "Rename";
-				menu_manager.DisableMenuItem("Study Place", stri);
-				menu_manager.DisableMenuItem("New", stri);	
-				str4 = "Properties";
-				menu_manager.DisableMenuItem("Study Place", str4);
-				menu_manager.DisableMenuItem("New", str4);	
-				str4 = "Encrypted Picture";
-				menu_manager.DisableMenuItem("Study Place", str4);
-				menu_manager.DisableMenuItem("New", str4);	
+				menu_manager.DisableMenuItem("Study Place", "Edit");
+				menu_manager.DisableMenuItem("New", "Edit");	
+				menu_manager.DisableMenuItem("Study Place", "Rename");
+				menu_manager.DisableMenuItem("New", "Rename");	
+				menu_manager.DisableMenuItem("Study Place", "Properties");
+				menu_manager.DisableMenuItem("New", "Properties");	
+				menu_manager.DisableMenuItem("Study Place", "Encrypted Picture");
+				menu_manager.DisableMenuItem("New", "Encrypted Picture");	
 			}
 		}
 
@@ -1047,8 +1023,6 @@ namespace DalvaVel
 			menu_manager.EnableAllMenuItems("Study Place", true);
 			menu_manager.EnableAllMenuItems("New", true);	
 
-			string str9;
-			string str13;
 			NodeData nd			= (NodeData)(tn.Tag);
 
 			if(nd.GetViewType() == VIEWTYPE.PICTURE)
@@ -1057,9 +1031,8 @@ namespace DalvaVel
 			}
 			else
 			{
-				str9 = "Encrypted Picture";
-				menu_manager.DisableMenuItem("Study Place", str9);
-				menu_manager.DisableMenuItem("New", str9);	
+				menu_manager.DisableMenuItem("Study Place", "Encrypted Picture");
+				menu_manager.DisableMenuItem("New", "Encrypted Picture");	
 
 				if(nd.GetLocationUrl().Equals(""))				// subject - folder
 				{
@@ -1084,9 +1057,8 @@ namespace DalvaVel
 
 			if(tv_tab_control.Controls.Count == 1 || IsCollectionFavourite())
 			{
-				str13 = "Close";
-				menu_manager.DisableMenuItem("Study Place", str13);
-				menu_manager.DisableMenuItem("New", str13);	
+				menu_manager.DisableMenuItem("Study Place", "Close");
+				menu_manager.DisableMenuItem("New", "Close");	
 			}
 		}
 
