@@ -227,8 +227,8 @@ namespace DalvaVel
 			this.client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(this.DownloadProgressChanged);
 			this.op_complete = false; this.juice = ""; this.honey = null;
 			this.cpi = info; this.m_r_event = mr_evnt; this.indicator_pnl = ind_pnl; this.urlCombo = url_combo;
-			this.GeneId = String.Copy(info.GetElementID());
-			this.Tag = String.Copy(info.GetType());
+			this.GeneId = info.GetElementID();
+			this.Tag = info.GetType();
 			
 			this.timer = new System.Timers.Timer();
 			this.timer.AutoReset = false;
@@ -342,7 +342,7 @@ namespace DalvaVel
 				lock(this)
 				{
 					this.cpi.StopWatch(false);
-					this.juice = String.Copy(e.Result);
+					this.juice = e.Result;
 					this.op_complete = true;
 				}
 				// Start finalize User Interactivity
@@ -443,7 +443,7 @@ namespace DalvaVel
 
 			String lw_bg_tg = bg_tg.ToLower();
 			String lw_end_tg = end_tg.ToLower(); 
-			String lw_str = String.Copy(this.juice).ToLower();
+			String lw_str = this.juice.ToLower();
 			
 			// Initialize indexes
 			t_indx = lw_str.IndexOf(lw_end_tg, indx); 
@@ -513,8 +513,8 @@ namespace DalvaVel
 					
 				
 					if(e_indx != -1 && s_indx != -1)
-						ext_str = String.Copy(this.juice.Substring(e_indx, 
-										(end_tag.Length + (s_indx - e_indx))));
+						ext_str = this.juice.Substring(e_indx, 
+										(end_tag.Length + (s_indx - e_indx)));
 				}
 				catch(Exception ex)
 				{

@@ -44,7 +44,7 @@ namespace DalvaVel
         public void SetElementID(string id_str)
         {
             if (id_str != null)
-                elementID = (string)id_str.Clone();
+                elementID = id_str;
         }
 
         public string GetElementID()
@@ -55,7 +55,7 @@ namespace DalvaVel
         public void SetType(string tag_str)
         {
             if (tag_str != null)
-                tagStr = (string)tag_str.Clone();
+                tagStr = tag_str;
         }
 
         public string GetType()
@@ -66,7 +66,7 @@ namespace DalvaVel
         private void SetAlt(string alt_str)
         {
             if (alt_str != null)
-                altStr = (string)alt_str.Clone();
+                altStr = alt_str;
         }
 
         public string GetAlt()
@@ -77,7 +77,7 @@ namespace DalvaVel
         public void SetDocUrl(string doc_url_str)
         {
             if (doc_url_str != null)
-                docUrlStr = (string)doc_url_str.Clone();
+                docUrlStr = doc_url_str;
         }
         
         public string GetDocUrl()
@@ -94,7 +94,7 @@ namespace DalvaVel
         private void SetOuterHtml(string oHtml_str)
         {
             if (oHtml_str != null)
-                outerHtmlStr = (string)oHtml_str.Clone();
+                outerHtmlStr = oHtml_str;
         }
 
         private string GetOuterHtml(HtmlElement elmnt)
@@ -126,7 +126,7 @@ namespace DalvaVel
         public void SetDomain(string domain_str)
         {
             if (domain_str != null)
-                domainStr = (string)domain_str.Clone();
+                domainStr = domain_str;
         }
 
         public string GetDomain()
@@ -137,7 +137,7 @@ namespace DalvaVel
         private void SetStyle(string style_str)
         {
             if (style_str != null)
-                styleStr = (string)style_str.Clone();
+                styleStr = style_str;
         }
 
         public string GetStyle()
@@ -236,14 +236,14 @@ namespace DalvaVel
                 string outer_html = elmnt.OuterHtml;
 
                 if (outer_html != null)
-                    outerHtmlStr = (string)outer_html.Clone();
+                    outerHtmlStr = outer_html;
             }
             else if (elmnt.TagName.Equals("TABLE"))
             {
                 string outer_html = elmnt.OuterHtml;
 
                 if (outer_html != null)
-                    outerHtmlStr = (string)outer_html.Clone();
+                    outerHtmlStr = outer_html;
             }
             else if (elmnt.TagName.Equals("IMG"))
             {
@@ -253,7 +253,7 @@ namespace DalvaVel
                 string outer_html = elmnt.OuterHtml;
 
                 if(outer_html != null)
-                    outerHtmlStr = (string)outer_html.Clone();
+                    outerHtmlStr = outer_html;
             }
             else if (elmnt.TagName.Equals("OBJECT"))
             {
@@ -271,20 +271,20 @@ namespace DalvaVel
                 string str = "";
 
                 if (str != null)
-                    elementID = (string)str.Clone();
+                    elementID = str;
             }
             else
             {
                 string elementID_str = elmnt.Id;
 
                 if (elementID_str != null)
-                    elementID = (string)elementID_str.Clone();
+                    elementID = elementID_str;
             }
 
             string tmp_str = elmnt.TagName;
 
             if (tmp_str != null)
-                tagStr = (string)tmp_str.Clone();
+                tagStr = tmp_str;
      
             int width = elmnt.OffsetRectangle.Width;
             int height = elmnt.OffsetRectangle.Height;
@@ -295,19 +295,19 @@ namespace DalvaVel
             string domain_str = elmnt.Document.Domain;
 
             if (domain_str != null)
-                domainStr = (string)domain_str.Clone();
+                domainStr = domain_str;
 
             string doc_url_str = elmnt.Document.Url.AbsoluteUri;
 
             if (doc_url_str != null)
-                docUrlStr = (string)doc_url_str.Clone();
+                docUrlStr = doc_url_str;
 
             if (elmnt.Style == null)
             {
                 string str = "";
 
                 if (str != null)
-                    styleStr = (string)str.Clone();
+                    styleStr = str;
 
             }
             else
@@ -315,7 +315,7 @@ namespace DalvaVel
                 string style_str = elmnt.Style;
 
                 if (style_str != null)
-                    styleStr = (string)style_str.Clone();
+                    styleStr = style_str;
             }
 
             ConvertRel2AbsUrls(elmnt);
@@ -332,12 +332,12 @@ namespace DalvaVel
             string elementID_str = cpinfo.elementID;
 
             if (elementID_str != null)
-                elementID = (string)elementID_str.Clone();
+                elementID = elementID_str;
 
             string tmp_str = cpinfo.tagStr;
 
             if (tmp_str != null)
-                tagStr = (string)tmp_str.Clone();
+                tagStr = tmp_str;
 
             int width = cpinfo.size.Width;
             int height = cpinfo.size.Height;
@@ -348,22 +348,22 @@ namespace DalvaVel
             string domain_str = cpinfo.domainStr;
 
             if (domain_str != null)
-                domainStr = (string)domain_str.Clone();
+                domainStr = domain_str;
 
             string doc_url_str = cpinfo.docUrlStr;
 
             if (doc_url_str != null)
-                docUrlStr = (string)doc_url_str.Clone();
+                docUrlStr = doc_url_str;
 
             string style_str = cpinfo.styleStr;
 
             if (style_str != null)
-                styleStr = (string)style_str.Clone();
+                styleStr = style_str;
 
             string str = cpinfo.outerHtmlStr;
 
             if (str != null)
-                outerHtmlStr = (string)str.Clone();
+                outerHtmlStr = str;
 
             Point point = cpinfo.srcPt;
             srcPt = point;

@@ -29,7 +29,7 @@ namespace DalvaVel
 			int n_ind = fname.LastIndexOf("\\")+1;
 			if(n_ind < fname.Length)
 			{
-				name = String.Copy(fname.Substring(n_ind));
+				name = fname.Substring(n_ind);
 			}
 			return name;
 		}	
@@ -48,12 +48,12 @@ namespace DalvaVel
 		}//no use
 		public void SetKSBackupFileName(string file_name)
 		{	
-			ks_backup_fname = String.Copy("");
+			ks_backup_fname = "";
 			string ksfname = null;
 			int n_ind = file_name.LastIndexOf("\\")+1;
 			if(n_ind < file_name.Length)
 			{
-				ksfname = String.Copy(file_name.Substring(n_ind));
+				ksfname = file_name.Substring(n_ind);
 			}
 			ks_backup_fname = ks_backup_path + ksfname + ".bks";
 		}

@@ -388,7 +388,7 @@ namespace DalvaVel
 
 		private void InitializeBaseDocString()
 		{
-			baseDocStr = String.Copy("<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01 Transitional//EN\">\n"
+			baseDocStr = "<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01 Transitional//EN\">\n"
 				+ "<html>\n"
 				+ "<head>\n"
 				+ "<base target=\"_self\">\n"
@@ -398,8 +398,7 @@ namespace DalvaVel
 				+ "<body class=\"global\">\n"
 				+ "<div style=\"position:absolute; top:0px; left:0px\">\n"
 				+ "</body>\n"
-				+ "</html>\n"
-				);
+				+ "</html>\n";
 		}
 
 		public void InitializeFirstBrowser()
@@ -445,7 +444,7 @@ namespace DalvaVel
 
 		public void InsertInEachAddressBox(String str)
 		{
-			String goto_str = String.Copy(str);
+			String goto_str = str;
 
 			IEnumerator br_page_iter = browser_pack_List.GetEnumerator();
 			if(br_page_iter.MoveNext())
@@ -1453,7 +1452,7 @@ namespace DalvaVel
 		{
 			const string css_dir = "CSSs";
 
-			String docString = String.Copy("<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01 Transitional//EN\">\n"
+			String docString = "<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01 Transitional//EN\">\n"
                 + "<html>\n"
                 + "<head>\n"
                 + "<base target=\"_self\">\n"
@@ -1465,7 +1464,7 @@ namespace DalvaVel
                 + "<body class=\"global\">\n"
                 + "<div style=\"position:absolute; top:0px; left:0px\">\n"
                 + "</body>\n"
-                + "</html>\n");
+                + "</html>\n";
 
 			return docString;
 		}
@@ -1474,7 +1473,7 @@ namespace DalvaVel
 		{
 			const string css_dir = "CSSs";
 			String file_name = css_dir + @"\" + css_fname;
-			String docString = String.Copy("<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01 Transitional//EN\">\n"
+			String docString = "<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01 Transitional//EN\">\n"
 				+ "<html>\n"
 				+ "<head>\n"
 				+ "<base target=\"_blank\">\n"
@@ -1485,8 +1484,7 @@ namespace DalvaVel
 				+ "<body class=\"global\">\n"
 				+ "<div style=\"position:absolute; top:0px; left:0px\">\n"
 				+ "</body>\n"
-				+ "</html>\n"
-				);
+				+ "</html>\n";
 
 			return docString ;
 		}

@@ -702,7 +702,7 @@ namespace DalvaVel
 				if (this.PrepareThePicture())
 					{
 					this.GetPictureComponents();
-					this.code_str = string.Copy("789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ");
+					this.code_str = "789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ";
 
 					this.TBxCode.Text = "";
 					this.Text = "Picture Encription" + " - " + picture_filename;
@@ -887,7 +887,7 @@ namespace DalvaVel
 			this.picture_redraw = true;
 
 			this.TBxCode.Text = "";
-			this.code_str = string.Copy("789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ");
+			this.code_str = "789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ";
 
 			this.BtnEncrypt.Enabled = true;
 			this.BtnAccept.Enabled = false;
@@ -1493,7 +1493,7 @@ namespace DalvaVel
 				{
 				if (this.IsKeywordValid(this.TBxCode.Text))
 					{
-					string s = string.Copy(this.TBxCode.Text);
+					string s = this.TBxCode.Text;
 					this.ReArrangePicturePieces(s);
 
 					this.code_str = s;

@@ -938,7 +938,7 @@ namespace DalvaVel
 			LoadNamedCSS(cssName);
 			InitializeBaseCssDocString();
 			InitializeBrowsers();
-			tmpCssName = String.Copy(cssName); 
+			tmpCssName = cssName; 
 			DisplayExistingCutPieces();
 		}
 
@@ -961,7 +961,7 @@ namespace DalvaVel
 		{
 			ArrayList list_of_cuts = nd_data.GetTailoredData();
 
-			cssName = String.Copy(nd_data.GetStyleSheetName()); 
+			cssName = nd_data.GetStyleSheetName(); 
 
 			temp_cutpieces = new ArrayList(list_of_cuts); 
 			cutpieces = new ArrayList(list_of_cuts); 
@@ -1178,7 +1178,7 @@ namespace DalvaVel
 		/// </summary>
 		private void InitializeBaseCssDocString()
 		{
-			baseCssDocStr = String.Copy(
+			baseCssDocStr = 
 				"<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01 Transitional//EN\">\n" + 
 				"<html>\n" + 
 				"<head>\n" +
@@ -1192,7 +1192,7 @@ namespace DalvaVel
 				"<body class=\"global\">\n" + 
 				@"<div style=""position:absolute; top:0px; left:0px"">" + "\n" +
 				"</body>\n" + 
-				"</html>\n");
+				"</html>\n";
 			
 
 		}
@@ -1203,7 +1203,7 @@ namespace DalvaVel
 		/// </summary>
 		private void InitializeBaseDocString()
 		{
-			baseDocStr = String.Copy(
+			baseDocStr = 
 				"<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01 Transitional//EN\">\n" + 
 				"<html>\n" + 
 				"<head>\n" +
@@ -1214,7 +1214,7 @@ namespace DalvaVel
 				"<body class=\"global\">\n" + 
 				@"<div style=""position:absolute; top:0px; left:0px"">" + "\n" +
 				"</body>\n" + 
-				"</html>\n");
+				"</html>\n";
 
 		}
 
@@ -1744,7 +1744,7 @@ namespace DalvaVel
 
 			string pagecss = "<LINK rel=\"stylesheet\" href=\"" + cssName + "\" type=\"text/css\" >";
 
-			str = String.Copy(
+			str = 
 				"<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01 Transitional//EN\">\n" + 
 				"<html>\n" + 
 				"\t<head>\n" +
@@ -1754,13 +1754,13 @@ namespace DalvaVel
 				"\t\t" + pagecss + "\n" + 
 				"\t</head>\n" + 
 				"\t<body class=\"global\">\n" + 
-				"\t\t<div style=\"position:absolute; top:0px; left:0px\">\n");
+				"\t\t<div style=\"position:absolute; top:0px; left:0px\">\n";
 			swtr.Write(str);
 		}
 
 		private void WriteLastPartOfDocString(StreamWriter swtr)
 		{
-			string str = String.Copy("\t</body>\n" + "</html>\n");
+			string str = "\t</body>\n" + "</html>\n";
 			swtr.Write(str);
 		}
 
@@ -1863,7 +1863,7 @@ namespace DalvaVel
 		{
 			InitializeCutPieces(temp_cutpieces);
 
-			cssName = String.Copy(tmpCssName); 
+			cssName = tmpCssName; 
 
 			DisplayExistingCutPieces();
 		}
@@ -1950,7 +1950,7 @@ namespace DalvaVel
 				string tstr;
 				int lastindx;
 				string cssname; 
-				string strg = String.Copy(TBxCss.Text); 
+				string strg = TBxCss.Text; 
 
 				cssname = openFileDialog.FileName;   
 
@@ -1959,7 +1959,7 @@ namespace DalvaVel
 					lastindx = cssname.LastIndexOf(@"\");
 					tstr = cssname.Substring(lastindx + 1); 
 					CssFileChanged(tstr); 
-					cssName = String.Copy(tstr);  
+					cssName = tstr;  
 					MessageBox.Show(tstr, "File Loaded", MessageBoxButtons.OK
 						, MessageBoxIcon.Asterisk);
 

@@ -524,7 +524,7 @@ public class TPEngine : IDisposable{
 		         }
 
 		     val = doc_str.Substring (indx2 + 1, indx3 - indx2);//contains the file value and its closing quote
-		     string copy_val = String.Copy (val);
+		     string copy_val = val;
 
 
 
