@@ -1210,8 +1210,7 @@ namespace DalvaVel
 
 		private void OpenInNewWindow(Object sender, HtmlElementEventArgs e)
 		{
-			bool true_const = true;
-			if(e.CtrlKeyPressed == true_const && !urlStr4NewWindow.Equals(""))
+			if(e.CtrlKeyPressed && !urlStr4NewWindow.Equals(""))
 			{
 				BrowserPack bpk;
 				bpk = GetNewBrowserPack(urlStr4NewWindow);

@@ -494,7 +494,6 @@ public class TPEngine : IDisposable{
 	private string AbsoluteURL (string doc_str, string domain_str, string doc_locn_str, int indx1, string tag)
 	   {
 		
-		bool  BOOL = true;
 		String change_to;
 		int indx2;
 		string val;
@@ -533,7 +532,7 @@ public class TPEngine : IDisposable{
 			    return doc_str;
 		         }
 		     
-		     if ((val.StartsWith ("../")) == BOOL)//check for '../'
+		     if (val.StartsWith ("../"))//check for '../'
 		        {
 			    url_depth= GetPathDepth (val);
 			    val = GetUrlLocation (val, url_depth);
@@ -541,12 +540,12 @@ public class TPEngine : IDisposable{
 			 }
 
 		 	   
-		    	 else if ((val.StartsWith ("./")) == BOOL)//check for './'
+		    	 else if (val.StartsWith ("./"))//check for './'
 		       	   {
 			     	val  = val.Substring (2);
 		              }
 		         
-		         else if ((val.StartsWith ("/")) == BOOL)//check for '/'
+		         else if (val.StartsWith ("/"))//check for '/'
 		           {
 				doc_locn_str = "http://"+domain_str;
 		           }
