@@ -980,40 +980,27 @@ namespace DalvaVel
 		// new updated on 21/8/4
 		private void ContextMenu4EP(TreeNode tnd)
 		{
-			menu_manager.DisableMenuItem("Study Place", "New");
-			menu_manager.DisableMenuItem("New", "New");	
-			menu_manager.DisableMenuItem("Study Place", "Bookmark");
-			menu_manager.DisableMenuItem("New", "Bookmark");	
-			menu_manager.DisableMenuItem("Study Place", "Paste");
-			menu_manager.DisableMenuItem("New", "Paste");	
+			DisableMenuItem("New");
+			DisableMenuItem("Bookmark");
+			DisableMenuItem("Paste");
 
 			// check for the parent Node - if it is EP then remove the delete all together - for 
 			//	individual pages
 			if(tnd.Parent != null && ((NodeData)tnd.Parent.Tag).GetViewType() == VIEWTYPE.PICTURE)
 					DisableMenuItem("Delete");
 
-			menu_manager.DisableMenuItem("Study Place", "New");
-			menu_manager.DisableMenuItem("New", "New");	
-			menu_manager.DisableMenuItem("Study Place", "Go");
-			menu_manager.DisableMenuItem("New", "Go");	
-			menu_manager.DisableMenuItem("Study Place", "Go-Filmstrip");
-			menu_manager.DisableMenuItem("New", "Go-Filmstrip");	
-			menu_manager.DisableMenuItem("Study Place", "Bind");
-			menu_manager.DisableMenuItem("New", "Bind");	
-			menu_manager.DisableMenuItem("Study Place", "Bind As");
-			menu_manager.DisableMenuItem("New", "Bind As");	
+			DisableMenuItem("Go");
+			DisableMenuItem("Go-Filmstrip");
+			DisableMenuItem("Bind");
+			DisableMenuItem("Bind As");
 
 			// only a node with exactly 36 children keeps the editing items enabled
 			if(tnd.Nodes.Count != 36)
 			{
-				menu_manager.DisableMenuItem("Study Place", "Edit");
-				menu_manager.DisableMenuItem("New", "Edit");	
-				menu_manager.DisableMenuItem("Study Place", "Rename");
-				menu_manager.DisableMenuItem("New", "Rename");	
-				menu_manager.DisableMenuItem("Study Place", "Properties");
-				menu_manager.DisableMenuItem("New", "Properties");	
-				menu_manager.DisableMenuItem("Study Place", "Encrypted Picture");
-				menu_manager.DisableMenuItem("New", "Encrypted Picture");	
+				DisableMenuItem("Edit");
+				DisableMenuItem("Rename");
+				DisableMenuItem("Properties");
+				DisableMenuItem("Encrypted Picture");
 			}
 		}
 
@@ -1031,8 +1018,7 @@ namespace DalvaVel
 			}
 			else
 			{
-				menu_manager.DisableMenuItem("Study Place", "Encrypted Picture");
-				menu_manager.DisableMenuItem("New", "Encrypted Picture");	
+				DisableMenuItem("Encrypted Picture");
 
 				if(nd.GetLocationUrl().Equals(""))				// subject - folder
 				{
@@ -1057,8 +1043,7 @@ namespace DalvaVel
 
 			if(tv_tab_control.Controls.Count == 1 || IsCollectionFavourite())
 			{
-				menu_manager.DisableMenuItem("Study Place", "Close");
-				menu_manager.DisableMenuItem("New", "Close");	
+				DisableMenuItem("Close");
 			}
 		}
 
